@@ -1,0 +1,15 @@
+using System;
+using Zaldato.GatewayDtm.ConfigurationControl.UnmanagedArea.NewComInterface;
+
+namespace Zaldato.PNIOIsoModuleConfigControl.Interfaces
+{
+    /// <summary>
+    /// ErrorChanged signals that GetError and HasErrors should be read again.
+    /// </summary>
+    public interface IErrorInformation
+    {
+        event EventHandler ErrorChanged;
+        string GetError { get; }
+        bool HasErrors { get; }
+    }
+}

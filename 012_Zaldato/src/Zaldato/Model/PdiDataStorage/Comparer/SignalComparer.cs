@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.Linq;
+
+using Zaldato.XML.ProcessData;
+
+namespace Zaldato.Model.PdiDataStorage.Comparer
+{
+    /// <summary>
+    /// Treats signals as equal when their property 6100 values match, so sets and LINQ set
+    /// operators dedupe by that tag.
+    /// </summary>
+    public class SignalComparer : IEqualityComparer<Signal>
+    {
+        public bool Equals(Signal left, Signal right)
+        {
+            //key for equality is systemTag!!
+            Zaldato.XML.ProcessData.Property propL = left.Property.Where(prop => prop.id == 6100u).FirstOrDefault();
+            Zaldato.XML.ProcessData.Property propR = right.Property.Where(prop => prop.id == 6100u).FirstOrDefault();
+            // Two signals both lacking property 6100 count as equal here.
+            if(null == propR && null == propL)
+                return true;
+            if(null != propL && null != propR)
+            {
+                // Uses == on value, so this is a value comparison only if value is a string or
+                // other type with overloaded equality.
+                if(propL.value == propR.value)
+                    return true;
+                else
+                    return false;
+            }
+            return false;
+        }
+
+        public int GetHashCode(Signal signal)
+        {
+            // Must hash the same field Equals compares, or equal signals land in different
+            // buckets.
+            if(null != signal.Property.Where(prop => prop.id == 6100u).FirstOrDefault())
+            {
+                // must be equal!!
+                return signal.Property.Where(prop => prop.id == 6100u).FirstOrDefault().value.GetHashCode();
+            }
+            // if there is no system tag property, do a normal compare.
+            return signal.GetHashCode();
+        }
+    }
+}
