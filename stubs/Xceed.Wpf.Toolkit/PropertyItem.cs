@@ -1,0 +1,55 @@
+// Compile-level stand-in of the Xceed WPF Toolkit property grid (not served): the row and the editor and
+// items-source contracts the topology profile uses.
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Xceed.Wpf.Toolkit.PropertyGrid
+{
+    /// <summary>
+    /// One row of the grid: the object shown (Instance) and the value of the row's property.
+    /// </summary>
+    public class PropertyItem : Control
+    {
+        public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(
+            "Value", typeof(object), typeof(PropertyItem),
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+        public static readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.Register(
+            "IsReadOnly", typeof(bool), typeof(PropertyItem));
+
+        public object Instance { get; set; }
+
+        public object Value
+        {
+            get { return GetValue(ValueProperty); }
+            set { SetValue(ValueProperty, value); }
+        }
+
+        public bool IsReadOnly
+        {
+            get { return (bool)GetValue(IsReadOnlyProperty); }
+            set { SetValue(IsReadOnlyProperty, value); }
+        }
+    }
+}
+
+namespace Xceed.Wpf.Toolkit.PropertyGrid.Editors
+{
+    public interface ITypeEditor
+    {
+        FrameworkElement ResolveEditor(PropertyItem propertyItem);
+    }
+}
+
+namespace Xceed.Wpf.Toolkit.PropertyGrid.Attributes
+{
+    public class ItemCollection : List<object>
+    {
+    }
+
+    public interface IItemsSource
+    {
+        ItemCollection GetValues();
+    }
+}
