@@ -11,12 +11,14 @@ using System.Xml.Serialization;
 using System.Runtime.InteropServices;
 
 using Microsoft.VisualStudio.OLE.Interop;
+using STATSTG = Microsoft.VisualStudio.OLE.Interop.STATSTG;
 
 using Jigfdt.Fdt100;
 
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using Zaldato.Model.PdiDataStorage;
+using Constants = Zaldato.Model.PdiDataStorage.Constants;
 using Zaldato.XML.ConfigurationDataSource;
 
 using DtmBaseLib;
@@ -130,7 +132,8 @@ namespace Zaldato.Model.ConfigurationDataSource
                 IDtmParameter param = (IDtmParameter)child;
                 parameter = param.GetParameters(xmlPath);
 
-                Marshal.ReleaseComObject(child);
+                if (Marshal.IsComObject(child))
+                    Marshal.ReleaseComObject(child);
                 param = null;
                 ReleaseDtmForSystemTag(deviceSystemTag);
             }
@@ -193,7 +196,8 @@ namespace Zaldato.Model.ConfigurationDataSource
                 Trace.Write("LoadMasterPdi:\n" + pdiXmlString + "\n");
 
             pdi = null;
-            Marshal.ReleaseComObject(masterDtm);
+            if (Marshal.IsComObject(masterDtm))
+                Marshal.ReleaseComObject(masterDtm);
             masterDtm = null;
             ReleaseDtmForSystemTag(this.SystemTag);
             return pdiXmlString;

@@ -77,7 +77,7 @@ namespace Zaldato.Model.PdiDataStorage.ProcessDataMethodExtension
             string strRetVal = string.Empty;
 
             IEnumerable<Property> result = from eachProperty in module.Property
-                                           where eachProperty.id == (uint)PDIPropertyID.PDIREFERENCE_ID
+                                           where eachProperty.id == (uint)PropertyId.pdiReferenceId
                                            select eachProperty;
             if (0 < result.Count())
                 strRetVal = result.ElementAt(0).value;
@@ -170,7 +170,7 @@ namespace Zaldato.Model.PdiDataStorage.ProcessDataMethodExtension
             {
 
                 IEnumerable<Property> orgModulePropertyPdiReferenceId = from eachProperty in signalOrig.Property
-                                                                        where eachProperty.id == (uint)PDIPropertyID.PDIREFERENCE_ID
+                                                                        where eachProperty.id == (uint)PropertyId.pdiReferenceId
                                                                         select eachProperty;
                 // A signal without a pdi reference id cannot be matched to the fragment, so it is
                 // kept unchanged instead of being updated.
@@ -183,7 +183,7 @@ namespace Zaldato.Model.PdiDataStorage.ProcessDataMethodExtension
                 foreach (Signal fragmentSignal in newModule.Signal)
                 {
                     IEnumerable<Property> newModelPropertyPdiReferenceId = from eachProperty in fragmentSignal.Property
-                                                                           where eachProperty.id == (uint)PDIPropertyID.PDIREFERENCE_ID
+                                                                           where eachProperty.id == (uint)PropertyId.pdiReferenceId
                                                                            select eachProperty;
                     // Every fragment signal is expected to carry a pdi reference id; in release
                     // builds a missing one is skipped, not merged.
@@ -298,10 +298,10 @@ namespace Zaldato.Model.PdiDataStorage.ProcessDataMethodExtension
         {
             int offsetInputArea = 0;
             // If the property is absent the offset is left at 0.
-            SimpleStorage.GetPropertyValue(origModule.Property, (uint)PDIPropertyID.OFFSET_INPUT_AREA, out offsetInputArea);
+            SimpleStorage.GetPropertyValue(origModule.Property, (uint)PropertyId.moduleInBitOffset, out offsetInputArea);
 
             int offsetOutputArea = 0;
-            SimpleStorage.GetPropertyValue(origModule.Property, (uint)PDIPropertyID.OFFSET_OUTPUT_AREA, out offsetOutputArea);
+            SimpleStorage.GetPropertyValue(origModule.Property, (uint)PropertyId.moduleOutBitOffset, out offsetOutputArea);
 
             long hr = HRESULT.S_OK;
             foreach (Signal signal in origModule.Signal)
