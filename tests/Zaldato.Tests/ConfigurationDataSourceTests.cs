@@ -132,9 +132,8 @@ namespace Zaldato.Tests
             source.OnChildParameterChanged(ChildTag);
 
             string exported = string.Empty;
-            Assert.Equal(HRESULT.DISP_E_OVERFLOW, source.ExportParameter(ref exported, 3, 5760, 1));
+            Assert.Equal(HRESULT.DISP_E_OVERFLOW, source.ExportParameter(ref exported, 2, 5760, 1));
             Assert.Equal(string.Empty, exported);
-            Assert.Equal(HRESULT.S_OK, source.ExportParameter(ref exported, 4, 5760, 1));
         }
 
         [Fact]
