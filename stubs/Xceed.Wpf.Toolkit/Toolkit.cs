@@ -25,9 +25,18 @@ namespace Xceed.Wpf.Toolkit
             new FrameworkPropertyMetadata(WindowState.Closed, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
                 (d, e) => ((ChildWindow)d).Visibility = (WindowState)e.NewValue == WindowState.Open ? Visibility.Visible : Visibility.Collapsed));
 
+        public static readonly DependencyProperty CaptionProperty = DependencyProperty.Register(
+            "Caption", typeof(string), typeof(ChildWindow));
+
         public ChildWindow()
         {
             Visibility = Visibility.Collapsed;
+        }
+
+        public string Caption
+        {
+            get { return (string)GetValue(CaptionProperty); }
+            set { SetValue(CaptionProperty, value); }
         }
 
         public WindowState WindowState

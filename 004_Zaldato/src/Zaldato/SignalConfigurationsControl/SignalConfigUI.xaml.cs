@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using Zaldato.SignalConfigurationsControl.ViewModels;
 
 namespace Zaldato.SignalConfigurationsControl
 {
@@ -10,6 +11,18 @@ namespace Zaldato.SignalConfigurationsControl
         public SignalConfigUI()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Hands the selected signals of a per-module signal grid to its module and selects that module, so the
+        /// configuration dialog shows the module's current signal.
+        /// </summary>
+        private void signalViewSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            DataGrid dataGrid = (DataGrid)sender;
+            GridModule gridModule = (GridModule)dataGrid.DataContext;
+            gridModule.SignalSelectionChangedCommand.Execute(dataGrid.SelectedItems);
+            moduleView.SelectedItem = gridModule;
         }
 
         /// <summary>

@@ -38,10 +38,10 @@ namespace Zaldato.SignalConfigurationsControl {
       private string functionCall = null;
       private string invokeId = null;
       /// <summary>
-      /// Stays UL_READ until SetUserLevel is called; IsEditable allows edits only for levels whose
+      /// Stays eObserver until SetUserLevel is called; IsEditable allows edits only for levels whose
       /// integer value is above zero.
       /// </summary>
-      private userLevel usrLevel = userLevel.UL_READ;
+      private userLevel usrLevel = userLevel.eObserver;
 
       
       /// <summary>
@@ -281,7 +281,7 @@ namespace Zaldato.SignalConfigurationsControl {
       }
 
       public void OnUnLock() {
-         Enable(true);
+         Enable(this.IsEditable());
       }
       #endregion
       #region IActiveXDataAdmin implementation

@@ -28,7 +28,7 @@ namespace Zaldato.SignalConfigurationsControl
         /// </summary>
         private List<SignalDataType> listAllowedArrayTypes      = new List<SignalDataType>();
         /// <summary>
-        /// Holds a key for every data type from SDT_BIT to SDT_WSTRING. Its value is the allowed
+        /// Holds a key for every data type from bit to wstring. Its value is the allowed
         /// types whose bit length does not exceed the key's bit length.
         /// </summary>
         private Dictionary<SignalDataType, List<SignalDataType>> mapMatchingSplitTypes = new Dictionary<SignalDataType, List<SignalDataType>>();
@@ -143,11 +143,11 @@ namespace Zaldato.SignalConfigurationsControl
 
         public static string CreateSignalName(string basicName, SignalDataType sigDT, int byteOffset, int bitOffset)
         {
-            // For example, ("In", SDT_BIT, 2, 5) gives "In_Byte_2_Bit_5". For any other type the
+            // For example, ("In", bit, 2, 5) gives "In_Byte_2_Bit_5". For any other type the
             // bit offset is dropped, giving "In_Byte_2".
             string retName = String.Format("{0}_Byte_{1}", basicName, byteOffset);
 
-            if (sigDT == SignalDataType.SDT_BIT)
+            if (sigDT == SignalDataType.bit)
             {
                 retName = String.Format("{0}_Bit_{1}", retName, bitOffset);
             }
@@ -243,7 +243,7 @@ namespace Zaldato.SignalConfigurationsControl
                   // A bit array fits any byte-aligned width. Other element types must divide the
                   // width and give at least two elements. For example, a width of 16 admits byte
                   // (2 elements), and a width of 8 does not.
-                  if(at == SignalDataType.SDT_BIT || ((float)groupBitLength % SignalType.BitLength(at) == 0 && groupBitLength / SignalType.BitLength(at) > 1))
+                  if(at == SignalDataType.bit || ((float)groupBitLength % SignalType.BitLength(at) == 0 && groupBitLength / SignalType.BitLength(at) > 1))
                   {
                      // Keeps the list free of duplicates when a scalar type of the same width was
                      // already added.
@@ -270,7 +270,7 @@ namespace Zaldato.SignalConfigurationsControl
             {
                 foreach(var at in listAllowedArrayTypes)
                 {
-                    if(at == SignalDataType.SDT_BIT || ((float)groupBitLength % SignalType.BitLength(at) == 0 && groupBitLength / SignalType.BitLength(at) > 1))
+                    if(at == SignalDataType.bit || ((float)groupBitLength % SignalType.BitLength(at) == 0 && groupBitLength / SignalType.BitLength(at) > 1))
                     {
                        retVal.Add(at);
                     }
@@ -322,7 +322,7 @@ namespace Zaldato.SignalConfigurationsControl
         {
             long count = 1;
             List<long> res = new List<long>();
-            if (newSDT == SignalDataType.SDT_BYTE && !IsTransformToArraySupported())
+            if (newSDT == SignalDataType.@byte && !IsTransformToArraySupported())
             {
                 // Without array support, a byte split has one fixed count: the whole length in
                 // bytes. For example, a dword gives 4.
@@ -332,8 +332,8 @@ namespace Zaldato.SignalConfigurationsControl
             {           
                // Bit splits step in whole bytes. For example, a 32-bit source offers 8, 16, 24 and
                // 32. A single bit is the exception and keeps a step of 1.
-               int mul  = newSDT == SignalDataType.SDT_BIT ? 8 : 1;
-               if ((origSDT == SignalDataType.SDT_BIT) && (arrayElements == 1))
+               int mul  = newSDT == SignalDataType.bit ? 8 : 1;
+               if ((origSDT == SignalDataType.bit) && (arrayElements == 1))
                {
                   mul = 1;
                }
@@ -357,7 +357,7 @@ namespace Zaldato.SignalConfigurationsControl
         }
 
         /// <summary>
-        /// Produces count copies of newSDT, then fills whole leftover bytes as SDT_BYTE. For
+        /// Produces count copies of newSDT, then fills whole leftover bytes as byte. For
         /// example, a dword split into one word gives {word, byte, byte}. Bits beyond the last
         /// whole byte are dropped.
         /// </summary>
@@ -396,7 +396,7 @@ namespace Zaldato.SignalConfigurationsControl
                         var bytes = (long )(remainingBits / 8);
                         for (long i = 0; i < bytes; i++)
                         {
-                            resultTypes.Add(SignalDataType.SDT_BYTE);
+                            resultTypes.Add(SignalDataType.@byte);
                         }
                     }
                 }
@@ -451,7 +451,7 @@ namespace Zaldato.SignalConfigurationsControl
                             //this is simple primitive type.
                             for (int i = 0; i < bytes; i++)
                             {
-                                resultTypes.Add(new KeyValuePair<SignalDataType, long>(SignalDataType.SDT_BYTE, 1));
+                                resultTypes.Add(new KeyValuePair<SignalDataType, long>(SignalDataType.@byte, 1));
                             }
                         }
                         else
@@ -469,12 +469,15 @@ namespace Zaldato.SignalConfigurationsControl
                            float bytesForRemainingData = rest / (float)8;
                            for (int i = 0; i < bytesForRemainingData; i++)
                            {
-                              resultTypes.Add(new KeyValuePair<SignalDataType, long>(SignalDataType.SDT_BYTE, 1));
+                              resultTypes.Add(new KeyValuePair<SignalDataType, long>(SignalDataType.@byte, 1));
                            }
 
                            //if there are still left some bytes - try to add them as less dimensionaional array
                            long remainingBytes = ((bytes * 8) - (rest))/ SignalType.BitLength(origSDT);
-                           resultTypes.Add(new KeyValuePair<SignalDataType, long>(origSDT, remainingBytes));
+                           if (remainingBytes > 0)
+                           {
+                              resultTypes.Add(new KeyValuePair<SignalDataType, long>(origSDT, remainingBytes));
+                           }
                         }
                     }
                 }
@@ -523,8 +526,8 @@ namespace Zaldato.SignalConfigurationsControl
             foreach (XmlNode typeNode in dtList)
             {
                 // Matches by walking the enum range. This relies on the data types running
-                // contiguously from SDT_BIT to SDT_WSTRING.
-                for (SignalDataType dt = SignalDataType.SDT_BIT; dt <= SignalDataType.SDT_WSTRING; dt++)
+                // contiguously from bit to wstring.
+                for (SignalDataType dt = SignalDataType.bit; dt <= SignalDataType.wstring; dt++)
                 {
                     if (SignalType.AsString(dt) == typeNode.InnerText.Trim())
                     {
@@ -540,7 +543,7 @@ namespace Zaldato.SignalConfigurationsControl
                 XmlNodeList arrayTypeList = xmlDoc.SelectNodes("//AllowedArrayTypes/Type");
                 foreach (XmlNode typeNode in arrayTypeList)
                 {
-                    for (SignalDataType dt = SignalDataType.SDT_BIT; dt <= SignalDataType.SDT_WSTRING; dt++)
+                    for (SignalDataType dt = SignalDataType.bit; dt <= SignalDataType.wstring; dt++)
                     {
                         // An array element type is kept only if it is also an allowed scalar type.
                         if (SignalType.AsString(dt) == typeNode.InnerText.Trim() && listAllowedDataTypes.Contains(dt))
@@ -553,13 +556,13 @@ namespace Zaldato.SignalConfigurationsControl
                 // whose names all fail to match does not trigger this fallback.
                 if(arrayTypeList.Count == 0)
                 {
-                   listAllowedArrayTypes.Add(SignalDataType.SDT_BIT);
-                   listAllowedArrayTypes.Add(SignalDataType.SDT_BYTE);
+                   listAllowedArrayTypes.Add(SignalDataType.bit);
+                   listAllowedArrayTypes.Add(SignalDataType.@byte);
                 }
             }
 
             //go through all signal data types
-             for (SignalDataType type = SignalDataType.SDT_BIT; type <= SignalDataType.SDT_WSTRING; type++)
+             for (SignalDataType type = SignalDataType.bit; type <= SignalDataType.wstring; type++)
              {
                  // Every allowed type at most as wide as the key is a candidate. Split results
                  // therefore include the key's own type if it is allowed.

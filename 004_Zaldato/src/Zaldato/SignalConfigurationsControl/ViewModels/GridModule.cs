@@ -373,11 +373,9 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
             {
                 SignalDataType dataType = SelectedGridSignals.First().Value.PDISignal.dataType;
 
-                // Only the three array data types can form an array. Every other selected signal
-                // must then share this same data type.
-                if ( dataType != SignalDataType.BooleanArrayType &&
-                    dataType != SignalDataType.NumericArrayType &&
-                    dataType != SignalDataType.PackedArrayType )
+                // Only a type the rules allow as array element can form an array. Every other
+                // selected signal must then share this same data type.
+                if (!this.transformRules.GetMatchingArrayTypes(this.GetSelectedGroupBitLength()).Contains(dataType))
                 {
                     return false;
                 }

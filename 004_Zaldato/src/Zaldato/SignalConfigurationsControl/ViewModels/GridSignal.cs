@@ -1,8 +1,5 @@
-using Zaldato.Common.Icf;
 using Zaldato.SignalConfigurationsControl.Events;
 using Zaldato.Model.ProcessData;
-using Zaldato.Model.ProcessData.Storage.ElementBase;
-using Zaldato.SignalConfigurationsControl.Resources;
 using Zaldato.XML.ProcessData;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
@@ -63,7 +60,7 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
             this.applyAsArray = this.AllowedAsArray;
 
             // calculate offsets for bit signals
-            if (this.SignalNativeType == SignalDataType.BOOL)
+            if (this.SignalNativeType == SignalDataType.bit)
             {
                 TransformRules.GetBitSignalOffsets(this.pdiSignal.signalAccessPath, out this.byteOffset, out this.bitOffset);
             }
@@ -735,7 +732,7 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
                     newSignal.displayName = TransformRules.CreateSignalName(this.SignalChangedName, dataType, curByteOffset - parentBaseOffset, curBitOffset);
                     newSignal.dataType = dataType;
                     newSignal.opc = this.pdiSignal.opc;
-                    newSignal.signalAccessPath = dataType == SignalDataType.BOOL ? TransformRules.CreateBitSignalAccessPath(curByteOffset, curBitOffset): string.Format("{0}",curByteOffset);
+                    newSignal.signalAccessPath = dataType == SignalDataType.bit ? TransformRules.CreateBitSignalAccessPath(curByteOffset, curBitOffset): string.Format("{0}",curByteOffset);
                     newSignal.signalType = this.pdiSignal.signalType;
                     newSignal.arrayElements = 1;
                     newSignal.arrayElementsSpecified = true;
@@ -758,7 +755,7 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
 
                     // Booleans take one bit each. At bit 8 the byte advances and the bit goes back
                     // to 0, so from byte 3 bit 6 the next bits are 3.6, 3.7 and 4.0.
-                    if (dataType == SignalDataType.BOOL)
+                    if (dataType == SignalDataType.bit)
                     {
                         accBitOffset++;
                         if (accBitOffset%8 == 0)
@@ -832,7 +829,7 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
                     newSignal.displayName = TransformRules.CreateSignalName(this.SignalChangedName, dataType, curByteOffset - parentBaseOffset, curBitOffset);
                     newSignal.dataType = dataType;
                     newSignal.opc = this.pdiSignal.opc;
-                    newSignal.signalAccessPath = dataType == SignalDataType.BOOL ? TransformRules.CreateBitSignalAccessPath(curByteOffset, curBitOffset) : string.Format("{0}", curByteOffset);
+                    newSignal.signalAccessPath = dataType == SignalDataType.bit ? TransformRules.CreateBitSignalAccessPath(curByteOffset, curBitOffset) : string.Format("{0}", curByteOffset);
                     newSignal.signalType = this.pdiSignal.signalType;
                     // Each part keeps the array count supplied by the rules instead of being
                     // forced to a single element.
@@ -856,7 +853,7 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
                     newGridSignal.SetOffsets(curByteOffset, curBitOffset);
                     newGridSignal.ParentGridSignal = this.ParentGridSignal != null ? this.ParentGridSignal : this; // in case of recursive application of the command, the first split entry should stay first in the corresponding parent handling
 
-                    if (dataType == SignalDataType.BOOL)
+                    if (dataType == SignalDataType.bit)
                     {
                         accBitOffset++;
                         if (accBitOffset % 8 == 0)
