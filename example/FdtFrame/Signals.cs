@@ -18,7 +18,7 @@ namespace FdtFrame
                 return 2;
             }
 
-            Host.Dtm dtm = new Host.Dtm();
+            Host.SignalsDtm dtm = new Host.SignalsDtm();
             dtm.Parameters["/pdif:PDIFragmentWorking"] = File.ReadAllText(args[1]);
             dtm.CommonData[Host.PdiCommonData.InterfaceId] = new Host.PdiCommonData();
 
