@@ -1,5 +1,4 @@
 using System;
-using Zaldato.GatewayDtm.ConfigurationControl.UnmanagedArea.NewComInterface;
 
 namespace Zaldato.PNIOIsoModuleConfigControl.Interfaces
 {

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using Zaldato.ConfigControl_GatewayGSDIO;
-using Zaldato.GatewayDtm.ConfigurationControl.ViewModel.Base;
 using DTMBaseLib;
-using Zaldato.GatewayDtm.ConfigurationControl.Interfaces;
 
 namespace Zaldato.PNIOIsoModuleConfigControl.Interfaces
 {

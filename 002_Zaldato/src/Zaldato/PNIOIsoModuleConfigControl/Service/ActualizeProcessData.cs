@@ -116,6 +116,12 @@ namespace Zaldato.PNIOIsoModuleConfigControl.Service
                                                                                     select new Tuple<Module, PDIModuleViewModel>(module, moduleViewModel);
                 // Searches and update for the difference beetween the module view model and xml data
                 ActualizeProcessDataModule(distinctModuleList);
+
+                // A module that carries the isochronous property itself is shown as one isochronous
+                // entry, so it is written back like a submodule
+                ActualizeProcessDataSubModule(from module in device.Item1.Module
+                                              join subModuleViewModel in device.Item2.Items.OfType<PDIIsochronousSubModuleViewModel>() on module.systemTag equals subModuleViewModel.SystemTag
+                                              select new Tuple<Module, PDIIsochronousSubModuleViewModel>(module, subModuleViewModel));
             }
         }
 

@@ -9,7 +9,6 @@ using Zaldato.PNIOIsoModuleConfigControl.EventArgs;
 using Zaldato.PNIOIsoModuleConfigControl.Interfaces;
 using Zaldato.PNIOIsoModuleConfigControl.Serialization;
 using Zaldato.XML.ProcessData;
-using Telerik.Windows.Data;
 using Calculation = Zaldato.PNIOIsoModuleConfigControl.Enums.Calculation;
 using Resources = Zaldato.PNIOIsoModuleConfigControl.Properties.Resources;
 
@@ -22,7 +21,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
 
 
   internal class PDIDeviceViewModel
-    : BaseViewModel, IProcessDataItem, ITriState, IDataInformation, IErrorInformation, Telerik.Windows.Data.INotifyDataErrorInfo, IDataErrorInfo
+    : BaseViewModel, IProcessDataItem, ITriState, IDataInformation, IErrorInformation, System.ComponentModel.INotifyDataErrorInfo, IDataErrorInfo
   {
     readonly string errorMessageInOutputMax = "ErrorMessageInOutputMax";
     readonly string errorMessageInOutputMin = "ErrorMessageInOutputMin";
@@ -146,7 +145,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
 
 
 
-    public event System.EventHandler<Telerik.Windows.Data.DataErrorsChangedEventArgs> ErrorsChanged;
+    public event System.EventHandler<System.ComponentModel.DataErrorsChangedEventArgs> ErrorsChanged;
 
 
 
@@ -435,7 +434,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
       }
       private set
       {
-        this.SetProperty(ref this.userOutputTimeInterval, value, "UserOutputTimeInterva");
+        this.SetProperty(ref this.userOutputTimeInterval, value, "UserOutputTimeInterval");
       }
     }
 
@@ -590,7 +589,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
     {
       if(this.ErrorsChanged != null)
       {
-        this.ErrorsChanged(this, new Telerik.Windows.Data.DataErrorsChangedEventArgs(propertyName));
+        this.ErrorsChanged(this, new System.ComponentModel.DataErrorsChangedEventArgs(propertyName));
       }
     }
 
@@ -707,11 +706,11 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
       };
 
       // This writes back in the stored integer unit, using factor 1000000. For example, 1.5
-      // becomes "1500000". The uint cast truncates any remaining fraction and needs a non-negative
-      // value.
-      this.setUserInputAction = () => this.IsochronousProperty.Item.UserInputTime = Convert.ToString((uint) (this.UserInputTime * this.factor));
+      // becomes "1500000". The product is rounded to the nearest integer, so 1.001 is stored as
+      // "1001000" and not truncated to "1000999"; the uint cast needs a non-negative value.
+      this.setUserInputAction = () => this.IsochronousProperty.Item.UserInputTime = Convert.ToString((uint) Math.Round(this.UserInputTime * this.factor));
 
-      this.setUserOutputAction = () => this.IsochronousProperty.Item.UserOutputTime = Convert.ToString((uint) (this.UserOutputTime * this.factor));
+      this.setUserOutputAction = () => this.IsochronousProperty.Item.UserOutputTime = Convert.ToString((uint) Math.Round(this.UserOutputTime * this.factor));
     }
 
 
