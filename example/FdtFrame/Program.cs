@@ -13,6 +13,7 @@ namespace FdtFrame
         {
             switch (args.Length > 0 ? args[0] : string.Empty)
             {
+                case "isochronous": return Isochronous.Run(args);
                 default:
                     Console.Error.WriteLine("usage: FdtFrame topology|signals|isochronous|datasource [files]");
                     return 2;
