@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using Zaldato.TopologyEditor.Core;
-using Zaldato.TopologyEditor.Core.Actions;
 using Zaldato.TopologyEditor.Interface;
 using Zaldato.TopologyEditor.Profile.ProfinetIRT.Interface;
 using Zaldato.TopologyEditor.Resources;

@@ -5,7 +5,6 @@ using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
 using Zaldato.TopologyEditor.Core;
-using Zaldato.TopologyEditor.Core.Actions;
 using Zaldato.TopologyEditor.Interface;
 using Zaldato.TopologyEditor.Profile.ProfinetIRT.Interface;
 using System.Collections.ObjectModel;

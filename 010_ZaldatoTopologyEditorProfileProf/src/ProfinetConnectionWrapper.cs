@@ -59,15 +59,14 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
            
 
             
-            // Only a PNPort as item gets the refresh hook; any other item keeps its first values.
-            PNPort port = item as PNPort;
+            PNConnection connection = item as PNConnection;
             // Have to update the complete connection object to get valid values for ConnectionDelayLengthValue and ConnectionDelayTimeValue
-            if(port != null)
+            if(connection != null)
             {
-                // Any port property change refreshes every row, since the delay values depend on
-                // the whole connection; the handler is never removed, so the port keeps this
-                // wrapper alive.
-                port.PropertyChanged += (s,e) => { NotifyToRefreshAllProperties(); };
+                // Any connection property change refreshes every row, since the host sets one
+                // delay value when the other changes; the handler is never removed, so the
+                // connection keeps this wrapper alive.
+                connection.PropertyChanged += (s,e) => { NotifyToRefreshAllProperties(); };
             }
             
         }

@@ -1,5 +1,6 @@
 // Compile-level stand-in of the Xceed WPF Toolkit property grid (not served): the row and the editor and
 // items-source contracts the topology profile uses.
+using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
@@ -51,5 +52,27 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid.Attributes
     public interface IItemsSource
     {
         ItemCollection GetValues();
+    }
+
+    /// <summary>
+    /// Position of a property's row in the grid.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class PropertyOrderAttribute : Attribute
+    {
+        public PropertyOrderAttribute(int order)
+        {
+            Order = order;
+        }
+
+        public int Order { get; private set; }
+    }
+
+    /// <summary>
+    /// Shows a property's value as an expandable row of its own properties.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class ExpandableObjectAttribute : Attribute
+    {
     }
 }

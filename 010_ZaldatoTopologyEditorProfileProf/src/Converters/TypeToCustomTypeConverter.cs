@@ -5,8 +5,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using Zaldato.TopologyEditor.Resources;
-using Zaldato.TopologyEditor.Interface.ToolstripContextMenu;
-using Zaldato.TopologyEditor.Interface.ProjectView;
 using Zaldato.TopologyEditor.Resources.CustomProperties;
 
 namespace Zaldato.TopologyEditor.Profile.ProfinetIRT.Converters
