@@ -2,6 +2,7 @@
 // items-source contracts the topology profile uses.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -20,6 +21,8 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
             "IsReadOnly", typeof(bool), typeof(PropertyItem));
 
         public object Instance { get; set; }
+
+        public PropertyDescriptor PropertyDescriptor { get; set; }
 
         public object Value
         {
