@@ -1,6 +1,8 @@
 // Compile-level stand-in of the Xceed WPF Toolkit property grid (not served): the row and the editor and
 // items-source contracts the topology profile uses.
+using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -19,6 +21,8 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
             "IsReadOnly", typeof(bool), typeof(PropertyItem));
 
         public object Instance { get; set; }
+
+        public PropertyDescriptor PropertyDescriptor { get; set; }
 
         public object Value
         {
@@ -51,5 +55,27 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid.Attributes
     public interface IItemsSource
     {
         ItemCollection GetValues();
+    }
+
+    /// <summary>
+    /// Position of a property's row in the grid.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class PropertyOrderAttribute : Attribute
+    {
+        public PropertyOrderAttribute(int order)
+        {
+            Order = order;
+        }
+
+        public int Order { get; private set; }
+    }
+
+    /// <summary>
+    /// Shows a property's value as an expandable row of its own properties.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class ExpandableObjectAttribute : Attribute
+    {
     }
 }
