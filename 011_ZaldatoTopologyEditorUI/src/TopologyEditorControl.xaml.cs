@@ -201,6 +201,8 @@ namespace Zaldato.TopologyEditor.UI
           Model.Topology.topologyEditorInvoke.CreateDevice(dataString);
         }
       }
+      // Every drop, a device moved by its row or a new one placed, ends a layout change.
+      Model.Topology.SaveUIParameters();
       e.Handled = true;
     }
 
