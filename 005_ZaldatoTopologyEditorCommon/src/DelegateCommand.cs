@@ -14,10 +14,6 @@ namespace Zaldato.TopologyEditor.Common
 
         public DelegateCommand(Action<T> executeMethod, Func<T, bool> canExecuteMethod)
         {
-            if (executeMethod == null || canExecuteMethod == null)
-            {
-                throw new ArgumentNullException();
-            }
             this.executeMethod = executeMethod;
             this.canExecuteMethod = canExecuteMethod;
         }
