@@ -10,7 +10,6 @@ using DTMBaseLib;
 using Zaldato.TopologyEditor.Interface;
 using Zaldato.TopologyEditor.Manager;
 using Zaldato.TopologyEditor.Manager.Interface;
-using Zaldato.TopologyEditor.PNIO.UI.UIControl;
 using Zaldato.TopologyEditor.Profile.ProfinetIRT.Interface;
 using PNIOControllerInterfaceLib;
 using ITopologyConnection = Zaldato.TopologyEditor.Interface.ITopologyConnection;
@@ -817,7 +816,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                     port.Description = string.Empty;
 
                     var pnPort = port as IPNPort;
-                    pnPort.MediaType = mediaType;
+                    pnPort.MediaType = (Zaldato.TopologyEditor.Profile.ProfinetIRT.Interface.EnumMediaTypes) mediaType;
                     // A port counts as ring capable if it either reports support or is a ring
                     // default port.
                     pnPort.MrpSupported = mrpSupport ? mrpSupport : mrpDefault;
@@ -978,7 +977,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
             port.Description = string.Empty;
 
             var pnPort = port as IPNPort;
-            pnPort.MediaType = mediaType;
+            pnPort.MediaType = (Zaldato.TopologyEditor.Profile.ProfinetIRT.Interface.EnumMediaTypes) mediaType;
             pnPort.MrpSupported = mrpSupport;
             pnPort.MrpPortInRing = MrpPortInRing;
             pnPort.MrpDefaultPort = mrpDefault;
@@ -1034,7 +1033,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                     out MrpPortInRing, out description, out mrpDefault, out mediaType, out disablePort,
                     out disablePortSupported, out portMonitoring);
 
-                pnPort.MediaType = mediaType;
+                pnPort.MediaType = (Zaldato.TopologyEditor.Profile.ProfinetIRT.Interface.EnumMediaTypes) mediaType;
                 pnPort.MrpSupported = mrpSupported;
                 pnPort.MrpPortInRing = MrpPortInRing;
                 pnPort.MrpDefaultPort = mrpDefault;

@@ -16,6 +16,7 @@ namespace FdtFrame
                 case "datasource": return Datasource.Run(args);
                 case "signals": return Signals.Run(args);
                 case "isochronous": return Isochronous.Run(args);
+                case "topology": return Topology.Run(args);
                 default:
                     Console.Error.WriteLine("usage: FdtFrame topology|signals|isochronous|datasource [files]");
                     return 2;
