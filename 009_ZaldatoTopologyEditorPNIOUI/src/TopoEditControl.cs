@@ -161,6 +161,8 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                 Marshal.ReleaseComObject(dtm);
                 dtm = null;
             }
+            // The wrapper switches the editor's change events off and releases the controller.
+            topoEditWrapper.PrepareToRelease();
             return true;
         }
 
