@@ -1,6 +1,6 @@
 // Stand-in for the project storage of the frame (an OLE structured storage file): a storage that keeps its sub
 // storages and streams in memory, with the members the data source calls. Opening a missing element fails with
-// STG_E_FILENOTFOUND; creating with STGM_CREATE replaces an element, without it an existing one fails.
+// STG_E_FILENOTFOUND; creating an element replaces an existing one (the data source always creates with STGM_CREATE).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,16 +12,14 @@ namespace Host
 {
     public class MemoryStorage : IStorage
     {
-        private const uint STGM_CREATE = 0x1000;
         private const int STG_E_FILENOTFOUND = unchecked((int)0x80030002);
-        private const int STG_E_FILEALREADYEXISTS = unchecked((int)0x80030050);
 
         // Sub storages (MemoryStorage) and stream contents (MemoryStream) by name.
         private readonly SortedDictionary<string, object> elements = new SortedDictionary<string, object>(StringComparer.Ordinal);
 
         public void CreateStorage(string pwcsName, uint grfMode, uint reserved1, uint reserved2, out IStorage ppstg)
         {
-            ppstg = (IStorage)Create(pwcsName, grfMode, new MemoryStorage());
+            ppstg = (IStorage)Create(pwcsName, new MemoryStorage());
         }
 
         public void OpenStorage(string pwcsName, IStorage pstgPriority, uint grfMode, IntPtr snbExclude, uint reserved, out IStorage ppstg)
@@ -31,7 +29,7 @@ namespace Host
 
         public void CreateStream(string pwcsName, uint grfMode, uint reserved1, uint reserved2, out IStream ppstm)
         {
-            ppstm = new ElementStream((MemoryStream)Create(pwcsName, grfMode, new MemoryStream()));
+            ppstm = new ElementStream((MemoryStream)Create(pwcsName, new MemoryStream()));
         }
 
         public void OpenStream(string pwcsName, IntPtr reserved1, uint grfMode, uint reserved2, out IStream ppstm)
@@ -55,10 +53,8 @@ namespace Host
         {
         }
 
-        private object Create(string name, uint mode, object element)
+        private object Create(string name, object element)
         {
-            if (0 == (mode & STGM_CREATE) && elements.ContainsKey(name))
-                throw new COMException(name, STG_E_FILEALREADYEXISTS);
             elements[name] = element;
             return element;
         }
