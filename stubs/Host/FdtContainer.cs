@@ -32,7 +32,7 @@ namespace Host
         }
 
         /// <summary>
-        /// Not called by any part.
+        /// Only the data source's GetChildSystemTagList calls it, and nothing calls that.
         /// </summary>
         public string GetChildNodes(string systemTag, string channelPath)
         {
