@@ -56,11 +56,6 @@ namespace Zaldato.TopologyEditor.Resources.CustomProperties
             return TypeDescriptor.GetAttributes(this, true);
         }
 
-        public override string GetClassName()
-        {
-            return TypeDescriptor.GetClassName(this, true);
-        }
-
         public override object GetPropertyOwner(PropertyDescriptor pd)
         {
             DescribedPropertyDescriptor described = pd as DescribedPropertyDescriptor;
