@@ -9,8 +9,8 @@ using System.Windows;
 namespace Zaldato.TopologyEditor.UI.ViewModels
 {
     /// <summary>
-    /// This is the class which will be exposed as "EditorViewModel", therefore the XAML file must have a DataContext 
-    /// with a public property "EditorViewModel" pointing to this class
+    /// This is the class which will be exposed as the property "Model" of the TopologyEditorControl; the control's XAML
+    /// binds to "Model" through the control's name (Root), not through a DataContext
     /// 
     /// Inherit the class from DataAnnotationsViewModel to get simple propagation (RaisePropertyChanged) of properties to the
     /// UI (which is set via DataBindings).
