@@ -21,7 +21,6 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
 
     public PDIModuleViewModel(Module module, IEnumerable<ITriState> childItems)
     {
-      this.Module = module;
       this.SystemTag = module.systemTag;
       this.Tag = module.displayName;
       this.Type = string.Format("{0} <{1}>", module.displayName, module.moduleAddress);
@@ -47,10 +46,6 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
 
 
     public ObservableCollection<ITriState> Items { get; private set; }
-
-
-
-    public Module Module { get; private set; }
 
 
 
