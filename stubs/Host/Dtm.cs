@@ -36,13 +36,6 @@ namespace Host
         /// </summary>
         public int OnlineStatus { get; set; }
 
-        /// <summary>
-        /// The control that called Connect and has not disconnected.
-        /// </summary>
-        public object ConnectedControl { get; private set; }
-
-        public int CommitCount { get; private set; }
-
         public string GetParameters(string parameterPath)
         {
             string value;
@@ -72,17 +65,14 @@ namespace Host
 
         public void Connect(string invokeId, string functionCall, object activeX)
         {
-            ConnectedControl = activeX;
         }
 
         public void Disconnect(string invokeId)
         {
-            ConnectedControl = null;
         }
 
         public bool Commit(string invokeId)
         {
-            CommitCount++;
             return true;
         }
     }
