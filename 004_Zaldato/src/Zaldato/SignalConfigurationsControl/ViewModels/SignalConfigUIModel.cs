@@ -17,7 +17,6 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
 
         private IEventAggregator eventAggregator = new EventAggregator();
         private bool isEnabled = true;
-        private int languageID;
         private ObservableCollection<GridModule> modules = new ObservableCollection<GridModule>();
         private PDIFragment pdiFragment = null;
         private TransformRules transformRules = new TransformRules();
@@ -46,14 +45,6 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
         /// The control that hosts the view; it is told about changes and errors and gives the view its size.
         /// </summary>
         public SignalConfigurationsControl ParentCtrl { get; set; }
-
-        /// <summary>
-        /// The locale identifier last set by the host
-        /// </summary>
-        public int LanguageID
-        {
-            get { return languageID; }
-        }
 
         /// <summary>
         /// One row per module with signals, in the order of the fragment
@@ -136,9 +127,11 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
             eventAggregator.GetEvent<EnabledEvent>().Publish(enable);
         }
 
+        /// <summary>
+        /// The view has no localized texts; the control switches its title itself (OnChangeLanguage).
+        /// </summary>
         public void SetLanguage(int languageID)
         {
-            this.languageID = languageID;
         }
 
         /// <summary>
