@@ -1,35 +1,13 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Xunit;
-using Zaldato.TopologyEditor.Interface;
+using TopologyTestProfile;
 using CoreEditor = Zaldato.TopologyEditor.Core.TopologyEditor;
 
 namespace Zaldato.Tests
 {
     public class TopologyEditorCoreTests
     {
-        class Device : TopologyElementBase, ITopologyDevice
-        {
-            public IList<ITopologyDevicePort> Ports { get; set; } = new List<ITopologyDevicePort>();
-            public string GraphicPath { get; set; }
-        }
-
-        class Port : TopologyElementBase, ITopologyDevicePort
-        {
-            public bool CanBeginConnection() { return true; }
-            public ITopologyConnection BeginConnection() { return null; }
-            public bool CanEndConnection(ITopologyConnection connection) { return true; }
-            public void EndConnection(ITopologyConnection connection) { }
-            public void CancelConnection(ITopologyConnection connection) { }
-        }
-
-        class Cable : TopologyElementBase, ITopologyConnection
-        {
-            public string SourcePortID { get; set; }
-            public string DestinationPortID { get; set; }
-        }
-
         static CoreEditor TwoDevicesWithCable()
         {
             CoreEditor editor = new CoreEditor("PN", null);
@@ -37,7 +15,7 @@ namespace Zaldato.Tests
             editor.AddDevice(new Device { ID = "d2" });
             editor.AddPort(new Port { ID = "p1" }, "d1");
             editor.AddPort(new Port { ID = "p2" }, "d2");
-            editor.AddConnection(new Cable { ID = "c1", SourcePortID = "p1", DestinationPortID = "p2" });
+            editor.AddConnection(new Connection { ID = "c1", SourcePortID = "p1", DestinationPortID = "p2" });
             return editor;
         }
 
@@ -49,8 +27,8 @@ namespace Zaldato.Tests
             Assert.Throws<ApplicationException>(() => editor.AddDevice(new Device { ID = "d1" }));
             Assert.Throws<ApplicationException>(() => editor.AddPort(new Port { ID = "p1" }, "d2"));
             Assert.Throws<ApplicationException>(() => editor.AddPort(new Port { ID = "p9" }, "none"));
-            Assert.Throws<ApplicationException>(() => editor.AddConnection(new Cable { ID = "c1", SourcePortID = "p1", DestinationPortID = "p2" }));
-            Assert.Throws<ApplicationException>(() => editor.AddConnection(new Cable { ID = "c2", SourcePortID = "p1", DestinationPortID = "none" }));
+            Assert.Throws<ApplicationException>(() => editor.AddConnection(new Connection { ID = "c1", SourcePortID = "p1", DestinationPortID = "p2" }));
+            Assert.Throws<ApplicationException>(() => editor.AddConnection(new Connection { ID = "c2", SourcePortID = "p1", DestinationPortID = "none" }));
             Assert.Equal("d2", editor.GetDeviceForPortID("p2").ID);
             Assert.Equal("c1", editor.GetConnection("c1").ID);
         }
