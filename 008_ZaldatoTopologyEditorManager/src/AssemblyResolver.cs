@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 
@@ -20,22 +19,10 @@ namespace Zaldato.TopologyEditor.Manager
       AppDomain.CurrentDomain.AssemblyResolve += OnAssemblyResolve;
     }
 
-    /// <summary>
-    /// Loads the assembly of the file. A file that is no loadable assembly is passed over.
-    /// </summary>
     public void LoadAssemblyFrom(string path)
     {
-      try
-      {
-        Assembly assembly = Assembly.LoadFrom(path);
-        assemblies.Add(new AssemblyInfo { Assembly = assembly, AssemblyName = assembly.GetName(), AssemblyUri = new Uri(path) });
-      }
-      catch (BadImageFormatException)
-      {
-      }
-      catch (FileLoadException)
-      {
-      }
+      Assembly assembly = Assembly.LoadFrom(path);
+      assemblies.Add(new AssemblyInfo { Assembly = assembly, AssemblyName = assembly.GetName(), AssemblyUri = new Uri(path) });
     }
 
     private Assembly OnAssemblyResolve(object sender, ResolveEventArgs args)
