@@ -1,9 +1,9 @@
 // Stand-in for the PNIO controller DTM of the FDT frame (the host, which is not part of this project), as the
 // topology editor control (009) sees it through IDtmTopologyEditorCtrl: it keeps its devices, their ports and the
 // cables in memory, decides what the editor asks to create, remove or change, and calls the editor's connector back
-// as a controller does: the whole topology when the connector is set, then each device or cable the controller
-// creates. It creates devices of the types in its catalog, by ProgId; it has no help file; message boxes are shown
-// as the frame shows them.
+// as a controller does: the whole topology when the connector is set, and each change the controller makes itself
+// (a created device or cable, a device or port the frame adds, changes or deletes). It creates devices of the types
+// in its catalog, by ProgId; it has no help file; message boxes are shown as the frame shows them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -144,6 +144,17 @@ namespace Host
             return device;
         }
 
+        public Port AddPort(Device device, Port port)
+        {
+            port.Id = NewId("port");
+            device.Ports.Add(port);
+            if (connector != null)
+            {
+                connector.AddPort(device.Id, port.Id);
+            }
+            return port;
+        }
+
         public Cable Connect(Device sourceDevice, Port sourcePort, Device destinationDevice, Port destinationPort)
         {
             Cable cable = new Cable { Id = NewId("cable"), SourceDevice = sourceDevice, SourcePort = sourcePort, DestinationDevice = destinationDevice, DestinationPort = destinationPort };
@@ -153,6 +164,56 @@ namespace Host
                 connector.AddConnection(cable.Id);
             }
             return cable;
+        }
+
+        /// <summary>
+        /// Tells a connected editor that the device's data (not its ports) changed.
+        /// </summary>
+        public void Changed(Device device)
+        {
+            if (connector != null)
+            {
+                connector.UpdateDevice(device.Id);
+            }
+        }
+
+        public void Changed(Device device, Port port)
+        {
+            if (connector != null)
+            {
+                connector.UpdatePort(device.Id, port.Id);
+            }
+        }
+
+        /// <summary>
+        /// Deletes the device with its cables.
+        /// </summary>
+        public void Delete(Device device)
+        {
+            Remove(device);
+            if (connector != null)
+            {
+                connector.DeleteDevice(device.Id);
+            }
+        }
+
+        public void Delete(Cable cable)
+        {
+            Cables.Remove(cable);
+            if (connector != null)
+            {
+                connector.DeleteConnection(cable.Id);
+            }
+        }
+
+        public void RemovePort(Device device, Port port)
+        {
+            Cables.RemoveAll(c => c.SourcePort == port || c.DestinationPort == port);
+            device.Ports.Remove(port);
+            if (connector != null)
+            {
+                connector.RemovePort(device.Id, port.Id);
+            }
         }
 
         #endregion
