@@ -110,7 +110,8 @@ namespace Zaldato.Tests
         [Fact]
         public void ChildFragmentIsMergedIntoTheExportWithRecalculatedOffsets()
         {
-            ConfigurationDataSource source = Create(new Host.FdtContainer());
+            Host.FdtContainer container = new Host.FdtContainer();
+            ConfigurationDataSource source = Create(container);
             source.OnChildParameterChanged(ChildTag);
 
             string exported = string.Empty;
@@ -122,7 +123,12 @@ namespace Zaldato.Tests
 
             // Not filtered for the parameter path; and a second export is not blocked.
             Assert.Contains(Device(source.GetParameters("/pdi:PDI")).Module.Single().Signal.Single().Property, p => p.id == 6100);
+
+            // The master DTM moves the module (input offset 16 -> 24 bits): the export follows it after a Commit.
+            ((Host.Dtm)container.Dtms[MasterTag]).ProcessData = Master(true).Replace(Prop(6101, 16), Prop(6101, 24));
+            source.Commit();
             Assert.Equal(HRESULT.S_OK, source.ExportParameter(ref exported));
+            Assert.Equal("4", Device(exported).Module.Single().Signal.Single().signalAccessPath);
         }
 
         [Fact]

@@ -66,7 +66,8 @@ namespace Zaldato.Model.PdiDataStorage
         /// <summary>
         /// Merges the edited data into a copy of the topology: the signals of the edited data first, then the
         /// fragments of the child devices; the properties of the devices and modules are taken from the edited
-        /// data (e.g. the isochronous settings), since the rearrange chain merges signals only.
+        /// data (e.g. the isochronous settings), since the rearrange chain merges signals only; the module bit offsets
+        /// stay the topology's.
         /// </summary>
         public static DataModel MergeDataModel(DataModel topology, DataModel data)
         {
@@ -172,14 +173,16 @@ namespace Zaldato.Model.PdiDataStorage
         }
 
         /// <summary>
-        /// Takes the properties of the edited modules and sub modules, matched by system tag.
+        /// Takes the properties of the edited modules and sub modules, matched by system tag, except the module bit
+        /// offsets, which are the master DTM's.
         /// </summary>
         private static void KeepProperties(Module[] modules, Module[] editedModules)
         {
             foreach (Module module in modules.Intersect(editedModules))
             {
                 Module editedModule = editedModules.First(m => m.GetHashCode() == module.GetHashCode());
-                module.Property = KeepProperties(module.Property, editedModule.Property);
+                module.Property = KeepProperties(module.Property, editedModule.Property
+                    .Where(p => p.id != (uint)PropertyId.moduleInBitOffset && p.id != (uint)PropertyId.moduleOutBitOffset).ToArray());
                 KeepProperties(module.SubModule, editedModule.SubModule);
             }
         }
