@@ -158,7 +158,10 @@ namespace Zaldato.TopologyEditor.PNIO.UI
             // callable wrapper stays in use after ReleaseComObject lowers its count.
             if (dtm != null)
             {
-                Marshal.ReleaseComObject(dtm);
+                if (Marshal.IsComObject(dtm))
+                {
+                    Marshal.ReleaseComObject(dtm);
+                }
                 dtm = null;
             }
             // The wrapper switches the editor's change events off and releases the controller.

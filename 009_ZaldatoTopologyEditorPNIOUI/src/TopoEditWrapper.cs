@@ -71,7 +71,10 @@ namespace Zaldato.TopologyEditor.PNIO.UI
 
             // The COM reference is released right away instead of waiting for finalization.
             // Setting the field to null afterwards makes every later guarded call a no-op.
-            Marshal.ReleaseComObject(dtmTopologyEditorCtrl);
+            if (Marshal.IsComObject(dtmTopologyEditorCtrl))
+            {
+                Marshal.ReleaseComObject(dtmTopologyEditorCtrl);
+            }
             dtmTopologyEditorCtrl = null;
         }
 

@@ -31,18 +31,7 @@ namespace FdtFrame
             {
                 Console.Error.WriteLine("The control did not take the DTM.");
             }
-            return Program.Show(control, () =>
-            {
-                try
-                {
-                    return activeX.PrepareToRelease();
-                }
-                catch (ArgumentException)
-                {
-                    // the control releases the DTM's objects as COM objects, which the managed stand-ins are not
-                    return false;
-                }
-            });
+            return Program.Show(control, activeX.PrepareToRelease);
         }
     }
 }

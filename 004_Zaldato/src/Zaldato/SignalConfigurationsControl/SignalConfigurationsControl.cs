@@ -185,10 +185,12 @@ namespace Zaldato.SignalConfigurationsControl {
                   if(connectionPoint != null)
                      connectionPoint.Advise(this, out cookie);
 
-                  Marshal.ReleaseComObject(pCPC);
+                  if (Marshal.IsComObject(pCPC))
+                     Marshal.ReleaseComObject(pCPC);
                }
                   
-               Marshal.ReleaseComObject(commonData);
+               if (Marshal.IsComObject(commonData))
+                  Marshal.ReleaseComObject(commonData);
             }
          }
          catch (System.Exception ex) {
@@ -234,7 +236,8 @@ namespace Zaldato.SignalConfigurationsControl {
          // Unadvise runs after Disconnect and before dtm is released.
          if (null != connectionPoint) {
             connectionPoint.Unadvise(cookie);
-            Marshal.ReleaseComObject(connectionPoint);
+            if (Marshal.IsComObject(connectionPoint))
+               Marshal.ReleaseComObject(connectionPoint);
             connectionPoint = null;
          }
          
@@ -249,7 +252,8 @@ namespace Zaldato.SignalConfigurationsControl {
          }
 
          if (null != dtm) {
-            Marshal.ReleaseComObject(dtm);
+            if (Marshal.IsComObject(dtm))
+               Marshal.ReleaseComObject(dtm);
             dtm = null;
          }
 
