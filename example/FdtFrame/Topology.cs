@@ -1,4 +1,7 @@
 using System;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
 using Host;
 using Zaldato.TopologyEditor.PNIO.UI;
 using PNIOControllerInterfaceLib;
@@ -7,7 +10,8 @@ namespace FdtFrame
 {
     /// <summary>
     /// Plays the frame for the topology editor (009): the DTM hands out the PNIO controller, which holds a small
-    /// topology (the controller and two devices, two ports each, one cable) and can create devices of one type.
+    /// topology (the controller and two devices, two ports each, one cable) and can create devices of one type, which the
+    /// frame's catalog list beside the editor offers to drag onto it. The help file is the optional argument after "topology".
     /// </summary>
     static class Topology
     {
@@ -22,6 +26,7 @@ namespace FdtFrame
             controller.Add(Device("Remote IO", "pnio-device", "io-2", "192.168.0.3", EnumIrtSyncRoleTypes.eRT_Unsync, EnumMrpRoleTypes.eMrpDisabled));
             controller.Connect(plc, plc.Ports[0], first, first.Ports[0]);
             controller.Catalog["Host.PnioDevice.1"] = Device("Remote IO", "pnio-device", "io", string.Empty, EnumIrtSyncRoleTypes.eRT_Unsync, EnumMrpRoleTypes.eMrpDisabled);
+            controller.HelpFile = args.Length > 1 ? args[1] : string.Empty;
 
             Dtm dtm = new Dtm();
             dtm.CommonData[PnioController.InterfaceId] = controller;
@@ -34,18 +39,36 @@ namespace FdtFrame
             {
                 Console.Error.WriteLine("The control found no PNIO controller.");
             }
-            return Program.Show(control, () =>
+
+            // The frame's catalog: a drag of an entry hands the editor its DtmInfo document.
+            ListBox catalog = new ListBox { Dock = DockStyle.Left, Width = 200 };
+            catalog.Items.AddRange(controller.Catalog.Keys.ToArray());
+            catalog.MouseDown += (sender, e) =>
             {
-                try
+                int index = catalog.IndexFromPoint(e.Location);
+                if (index >= 0)
                 {
-                    return activeX.PrepareToRelease();
+                    catalog.DoDragDrop(DtmInfo((string)catalog.Items[index], controller.Catalog[(string)catalog.Items[index]]), DragDropEffects.Copy);
                 }
-                catch (ArgumentException)
-                {
-                    // the control releases the DTM as a COM object, which the managed stand-in is not
-                    return false;
-                }
-            });
+            };
+            Panel frame = new Panel();
+            control.Dock = DockStyle.Fill;
+            frame.Controls.Add(control);
+            frame.Controls.Add(catalog);
+            return Program.Show(frame, activeX.PrepareToRelease);
+        }
+
+        /// <summary>
+        /// The catalog entry of a device type: its ProgId, its version information and the PROFINET bus category.
+        /// </summary>
+        static string DtmInfo(string progId, PnioController.Device type)
+        {
+            XNamespace sycon = "x-schema:SyConDataTypesSchema.xml";
+            XNamespace fdt = "x-schema:FDTDataTypesSchema.xml";
+            return new XElement(sycon + "DtmInfo", new XAttribute(sycon + "progId", progId),
+                new XElement(fdt + "DtmInfo",
+                    new XElement(fdt + "VersionInformation", new XAttribute("name", type.Name)),
+                    new XElement(sycon + "SBusCat", new XElement(fdt + "BusCategory", new XAttribute("busCategory", "DFC98364-DAB8-493B-BB92-23B3F92FEBCD"))))).ToString();
         }
 
         static PnioController.Device Device(string name, string type, string nameOfStation, string ipAddress,

@@ -3,7 +3,7 @@
 // cables in memory, decides what the editor asks to create, remove or change, and calls the editor's connector back
 // as a controller does: the whole topology when the connector is set, and each change the controller makes itself
 // (a created device or cable, a device or port the frame adds, changes or deletes). It creates devices of the types
-// in its catalog, by ProgId; it has no help file; message boxes are shown as the frame shows them.
+// in its catalog, by ProgId; it hands out the help file the frame names; message boxes are shown as the frame shows them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -60,6 +60,11 @@ namespace Host
         /// The editor's layout, saved by the editor and handed back when it connects.
         /// </summary>
         public string UiParameters { get; set; }
+
+        /// <summary>
+        /// The help file the frame names; GetHelp hands it to the editor.
+        /// </summary>
+        public string HelpFile { get; set; }
 
         public class Device
         {
@@ -227,9 +232,10 @@ namespace Host
         {
             this.connector = connector;
             connector.EventBeforeGUIConnected();
+            // The editor places only the devices it creates after the layout, so the layout comes first.
+            connector.SetUiParameters(UiParameters);
             Devices.ForEach(d => connector.AddDevice(d.Id, PortIds(d), false));
             Cables.ForEach(c => connector.AddConnection(c.Id));
-            connector.SetUiParameters(UiParameters);
             connector.EventAfterGUIConnected();
         }
 
@@ -449,7 +455,7 @@ namespace Host
 
         public string GetHelp()
         {
-            return string.Empty;
+            return HelpFile ?? string.Empty;
         }
 
         /// <summary>
