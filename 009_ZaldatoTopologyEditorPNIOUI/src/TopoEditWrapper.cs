@@ -355,6 +355,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                     else
                     {
                         errorMessage = "Unknown error!";
+                        return false;
                     }
 
                     // Only the client and manager roles take part in a ring. Every other role
@@ -766,6 +767,8 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                 out ipAdress, out graphicPath, out irtSupported, out irtSyncRulesMask, out activeIrtSyncRole,
                 out syncDomainName, out supportedMrpRolesMask, out activeMrpRole, out mrpDomainName);
 
+            topologyEditorManager.DisableChangeEvent(true);
+
             var device = topologyEditorDataManager.CreateDevice(deviceId, droppedDevice);
 
             device.Name = name;
@@ -830,6 +833,8 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                     pnPort.PortMonitoring = portMonitoring;
                 }
             }
+
+            topologyEditorManager.DisableChangeEvent(false);
         }
 
         /// <summary>
