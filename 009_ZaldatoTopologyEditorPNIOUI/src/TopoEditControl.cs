@@ -44,9 +44,9 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                 this.AutoScrollMinSize = new System.Drawing.Size(400, 300);
                 this.Controls.Add(host);
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                e.ToString();
+                throw;
             }
         }
 

@@ -45,9 +45,9 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                 topologyEditorDataManager = topologyEditorManager.GetTopologyDataManager();
                 parentControl = parent;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.ToString();
+                throw;
             }
         }
 
