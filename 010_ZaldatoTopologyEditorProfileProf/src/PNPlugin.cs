@@ -309,10 +309,14 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
 					// setting is then restored.
 					bool rc = this.editor.DisableChangeEvent;
 					this.editor.DisableChangeEvent = false;
-					// Find returns null when no domain has the device's ID, so .Name then throws
-					// NullReferenceException.
-					pndevice.MrpDomainName = new List<IMrpDomain>( this.MrpDomains ).Find(
-												x => x.ID == pndevice.MrpDomainID ).Name;
+					// A device whose domain was removed with no default left to fall back on keeps
+					// its name.
+					IMrpDomain domain = new List<IMrpDomain>( this.MrpDomains ).Find(
+												x => x.ID == pndevice.MrpDomainID );
+					if ( domain != null )
+					{
+						pndevice.MrpDomainName = domain.Name;
+					}
 					this.editor.DisableChangeEvent = rc;
 				}
 			}

@@ -161,6 +161,12 @@ namespace Zaldato.Tests
             Assert.Equal(new[] { "d1 MrpDomainName=Ring A", "d2 MrpDomainName=DEFAULT_MRP_DOMAIN" }, host.Reports);
             Assert.True(editor.DisableChangeEvent);
 
+            // d2's domain, the default, is removed: a rename skips d2 and leaves events as they were.
+            Assert.True(plugin.RemoveMrpDomain("DEFAULT_MRP_DOMAIN", out message));
+            Assert.True(plugin.RenameMrpDomain(plugin.MrpDomains.Single().ID, "Ring B", out message));
+            Assert.Equal(new[] { "Ring B", "DEFAULT_MRP_DOMAIN" }, new[] { inRing.MrpDomainName, unknownDomain.MrpDomainName });
+            Assert.True(editor.DisableChangeEvent);
+
             plugin.SyncDomainName = "Sync";
             Assert.All(editor.Devices.Cast<IPNDevice>(), d => Assert.Equal("Sync", d.SyncDomainName));
         }
