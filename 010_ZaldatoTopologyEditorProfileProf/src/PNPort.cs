@@ -213,10 +213,6 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
             }
         }
 
-        /// <summary>
-        /// Setting Name to null throws here, since null differs from the old value and ToString is
-        /// then called on it.
-        /// </summary>
         public string Name
         {
             get { return name; }
@@ -226,7 +222,7 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
                 {
                     name = value;
                     RaisePropertyChanged("Name");
-                    InvokePropertyChanged("Name", name.ToString(), out message);
+                    InvokePropertyChanged("Name", name, out message);
                 }
             }
         }
