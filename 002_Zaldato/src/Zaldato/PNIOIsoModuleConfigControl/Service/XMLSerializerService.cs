@@ -101,10 +101,15 @@ namespace Zaldato.PNIOIsoModuleConfigControl.Service
                 T result = (T)serializer.Deserialize(reader);
                 return result;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Any parse or type mismatch error is swallowed without logging, so null (for
-                // reference types) is the only signal of failure.
+                // Any parse or type mismatch error is logged, and the caller receives null (for
+                // reference types).
+                if (Log.IsErrorEnabled)
+                {
+                    Log.Error(Resources.LogErrorDeserializePDI, ex);
+                }
+
                 return default(T);
             }
         }
