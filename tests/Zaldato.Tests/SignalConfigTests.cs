@@ -59,6 +59,8 @@ namespace Zaldato.Tests
             Assert.Equal("[byte, 1] [byte, 1] [word, 1]", Names(rules.GetTransformedTypesEx(SignalDataType.word, 2, SignalDataType.@byte, 2, false)));
             // bytes left over that fill no whole element give no array part of zero elements
             Assert.Equal("[byte, 1] [byte, 1] [byte, 1] [byte, 1]", Names(rules.GetTransformedTypesEx(SignalDataType.word, 2, SignalDataType.@byte, 3, false)));
+            // the bits of a bit array left over after whole bytes stay a bit array
+            Assert.Equal("[bit, 8] [bit, 4]", Names(rules.GetTransformedTypesEx(SignalDataType.bit, 12, SignalDataType.bit, 8, true)));
         }
 
         [Fact]
@@ -95,6 +97,22 @@ namespace Zaldato.Tests
             Assert.Equal("bit byte", Names(fallback.GetMatchingArrayTypes(16)));
             Assert.Equal("bit", Names(fallback.GetMatchingArrayTypes(12)));
             Assert.Empty(fallback.GetMatchingGroupTypes(12));
+        }
+
+        [Fact]
+        public void EachUpdateReplacesTheRulesAndMalformedRulesOfferNothing()
+        {
+            TransformRules rules = ArrayRules(string.Empty);
+            rules.Update(TransformRules.DefaultTransformRules);
+            Assert.False(rules.IsTransformToArraySupported());
+            Assert.Empty(rules.GetMatchingArrayTypes(16));
+
+            rules = ArrayRules(string.Empty);
+            rules.Update("<SignalConfiguration");
+            Assert.False(rules.IsTransformToArraySupported());
+            Assert.Empty(rules.GetMatchingNativeTypes(SignalDataType.dword));
+            Assert.Empty(rules.GetMatchingSplitTypes(SignalDataType.dword));
+            Assert.Empty(rules.GetTransformedTypesEx(SignalDataType.dword, 1, SignalDataType.word, 1, false));
         }
     }
 }

@@ -284,7 +284,10 @@ namespace Zaldato.SignalConfigurationsControl
         {
             List<SignalDataType> types;
             
-            mapMatchingSplitTypes.TryGetValue(sigDataType, out types);
+            if (!mapMatchingSplitTypes.TryGetValue(sigDataType, out types))
+            {
+                types = new List<SignalDataType>();
+            }
 
             types = (types.Where(dt => SignalType.BitLength(dt) == SignalType.BitLength(sigDataType))).ToList();
 
@@ -295,7 +298,10 @@ namespace Zaldato.SignalConfigurationsControl
         {
             List<SignalDataType> types;
             
-            mapMatchingSplitTypes.TryGetValue(sigDataType, out types);
+            if (!mapMatchingSplitTypes.TryGetValue(sigDataType, out types))
+            {
+                types = new List<SignalDataType>();
+            }
 
             return types;
         }
@@ -463,7 +469,7 @@ namespace Zaldato.SignalConfigurationsControl
                            // split to 8 bytes first:{real64} and then {B,B,B,B,B,B,B,B}
                            // we must handle specially the rest of bytes.
 
-                           rest = bytes * 8 % SignalType.BitLength(origSDT);
+                           rest = remainingBits % SignalType.BitLength(origSDT);
                            // Bytes that cannot form a full origSDT element are emitted one by one.
                            // Rounding up in the loop covers a partial last byte.
                            float bytesForRemainingData = rest / (float)8;
@@ -473,7 +479,7 @@ namespace Zaldato.SignalConfigurationsControl
                            }
 
                            //if there are still left some bytes - try to add them as less dimensionaional array
-                           long remainingBytes = ((bytes * 8) - (rest))/ SignalType.BitLength(origSDT);
+                           long remainingBytes = (remainingBits - rest)/ SignalType.BitLength(origSDT);
                            if (remainingBytes > 0)
                            {
                               resultTypes.Add(new KeyValuePair<SignalDataType, long>(origSDT, remainingBytes));
@@ -491,6 +497,7 @@ namespace Zaldato.SignalConfigurationsControl
         /// </summary>
         public void Update(string xmlTransformRules)
         {
+            transformToArraySupported = false;
             mapMatchingSplitTypes.Clear();
             listAllowedDataTypes.Clear();
             listAllowedArrayTypes.Clear();
@@ -513,8 +520,7 @@ namespace Zaldato.SignalConfigurationsControl
             XmlNode nodeAttribute = xmlDoc.SelectSingleNode("//@transformToArray");
             if (nodeAttribute != null)
             {
-                // Only the exact value "yes" enables arrays. Any other value leaves the flag
-                // unchanged.
+                // Only the exact value "yes" enables arrays. Any other value leaves them off.
                 if (nodeAttribute.Value == "yes")
                 {
                     transformToArraySupported = true;
