@@ -855,19 +855,14 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
 
                     if (dataType == SignalDataType.bit)
                     {
-                        accBitOffset++;
-                        if (accBitOffset % 8 == 0)
-                        {
-                            accWidth++;
-                        }
-
-                        accBitOffset = accBitOffset == 8 ? 0 : accBitOffset;
+                        accBitOffset += (int)arrayCount;
+                        accWidth += accBitOffset / 8;
+                        accBitOffset = accBitOffset % 8;
                     }
                     else
                     {
-                        // Non-boolean parts advance only by one element's byte length, even when
-                        // arrayCount is above 1.
-                        accWidth += (int)SignalType.Length(dataType);
+                        // Non-boolean parts advance by the byte length of all their elements.
+                        accWidth += (int)(SignalType.Length(dataType) * arrayCount);
                     }
                 }
 
