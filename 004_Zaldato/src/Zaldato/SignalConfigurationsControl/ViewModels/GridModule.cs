@@ -162,7 +162,7 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
                 {
                     // A child module shows as parent and child names joined by " / ". A top-level
                     // module shows its own name only.
-                    return String.Format(pdiParentModule.displayName + @" / " + this.pdiModule.displayName);
+                    return pdiParentModule.displayName + @" / " + this.pdiModule.displayName;
                 }
             }
 
