@@ -6,7 +6,7 @@ namespace Zaldato.SignalConfigurationsControl
     /// A dual interface serves both vtable and IDispatch callers. The dispatch ids must stay stable
     /// for late-bound hosts.
     /// </summary>
-    [ComVisible(false), Guid("900A8B4E-ECC9-41FA-95B6-8AD715D2EF56"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+    [ComVisible(true), Guid("900A8B4E-ECC9-41FA-95B6-8AD715D2EF56"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
     public interface ISignalConfig
     {
         [DispId(1)]
