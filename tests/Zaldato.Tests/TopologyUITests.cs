@@ -293,6 +293,12 @@ namespace Zaldato.Tests
 
             model.DeleteElementCommand.Execute(device);
             Assert.Equal(new[] { "RemoveConnection c1", "RemoveDevice d1" }, host.Calls);
+
+            // A node that holds no device lives in the source's own collection alone.
+            INode loose = new DeviceViewModel { Content = "note" };
+            source.AddNode(loose);
+            source.RemoveNode(loose);
+            Assert.DoesNotContain(loose, source.Nodes);
         }
     }
 }

@@ -217,7 +217,8 @@ namespace Zaldato.TopologyEditor.UI.ViewModels
                 throw new ArgumentNullException();
             }
 
-            if (!CanRemoveNode(node))
+            // CanRemoveNode refuses every node that holds no device; such a node is removed below.
+            if (node.Content is ITopologyDevice && !CanRemoveNode(node))
             {
                 return;
             }
