@@ -42,13 +42,13 @@ namespace Zaldato.TopologyEditor.UI.Views
         }
 
         /// <summary>
-        /// Runs on every Model change. A null Model is ignored, so the listener from an earlier
-        /// Model stays attached.
+        /// Runs on every Model change, a null Model included, so the listener from an earlier
+        /// Model is detached.
         /// </summary>
         private static void model_PropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ConnectionInProgressRenderer renderer = d as ConnectionInProgressRenderer;
-            if (renderer != null && renderer.Model != null)
+            if (renderer != null)
             {
                 renderer.InitTopologySourceListener();
             }
@@ -62,11 +62,17 @@ namespace Zaldato.TopologyEditor.UI.Views
 
 
         /// <summary>
-        /// Each call creates a fresh listener for the current topology. Any previous listener is
-        /// not unsubscribed here.
+        /// Each call unsubscribes the previous listener and creates a fresh one for the current
+        /// topology.
         /// </summary>
         private void InitTopologySourceListener()
         {
+            if (this.topologySourceListener != null)
+            {
+                this.topologySourceListener.TopologySourceChanged -= new EventHandler(topologySourceListener_TopologySourceChanged);
+                this.topologySourceListener = null;
+            }
+
             if (Model != null && Model.Topology != null)
             {
                 this.topologySourceListener = new ConnectionInProgressChangeListener(Model.Topology);

@@ -70,14 +70,14 @@ namespace Zaldato.TopologyEditor.UI.Views
         }
 
         /// <summary>
-        /// Only starts a listener when a non-null Model is set; setting Model back to null leaves
-        /// the previous listener attached.
+        /// Detaches the previous listener on every Model change and starts a new one only when a
+        /// non-null Model is set.
         /// </summary>
         private static void model_PropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ConnectionRenderer renderer = d as ConnectionRenderer;
 
-            if (renderer != null && renderer.Model != null)
+            if (renderer != null)
             {
                 renderer.InitTopologySourceListener();
             }
@@ -85,6 +85,12 @@ namespace Zaldato.TopologyEditor.UI.Views
 
         private void InitTopologySourceListener()
         {
+            if (topologySourceListener != null)
+            {
+                topologySourceListener.TopologySourceChanged -= new EventHandler(topologySourceListener_TopologySourceChanged);
+                topologySourceListener = null;
+            }
+
             if (this.Model != null && this.Model.Topology != null)
             {
                 topologySourceListener = new TopologySourceChangeListener(this.Model.Topology);
@@ -125,13 +131,12 @@ namespace Zaldato.TopologyEditor.UI.Views
                 if (tempport.SelectionManager.LastSelectedItem == null)
                 {
                     bool tempBoolIsLastPort = false;                    
-                    INode tempLeafDevice = this.Model.Topology.Nodes.Last<INode>();
+                    INode tempLeafDevice = this.Model.Topology.Nodes.LastOrDefault<INode>();
                     if (tempLeafDevice != null)
                     {
-                        // The last node is assumed to be a DeviceViewModel here; any other INode
-                        // type makes tempDevice null.
+                        // A last node that is not a DeviceViewModel has no last port to match.
                         DeviceViewModel tempDevice = tempLeafDevice as DeviceViewModel;
-                        if (tempDevice.Children.Count() > 0
+                        if (tempDevice != null && tempDevice.Children.Count() > 0
                             && tempDevice.Children.Last<INode>() == sender)
                         {
                             tempBoolIsLastPort = true;
