@@ -42,13 +42,14 @@ namespace Zaldato.TopologyEditor.UI.Views
         {
             ConnectionSlotViewModel viewModel = this.DataContext as ConnectionSlotViewModel;
 
-            if (ParentCanvas == null || viewModel == null)
+            // TransformToAncestor throws if ParentCanvas is not an ancestor of this view, as while
+            // the slot is detached or moved out of the canvas.
+            if (ParentCanvas == null || viewModel == null || !ParentCanvas.IsAncestorOf(this))
             {
                 return;
             }
 
             Point canvasPos = new Point(0, 0);
-            // TransformToAncestor throws if ParentCanvas is not an ancestor of this view.
             viewModel.TopologyCanvasPosition = this.TransformToAncestor(this.ParentCanvas).Transform(canvasPos);
         }
 
