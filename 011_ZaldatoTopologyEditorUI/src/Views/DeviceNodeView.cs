@@ -101,29 +101,33 @@ namespace Zaldato.TopologyEditor.UI.Views
                 case EnumMessageBoxResult.Yes:
                     if (ParentCanvas.Model.DeleteElementCommand != null)
                     {
-                        // The wait cursor is set through Mouse.OverrideCursor but restored from
-                        // this control's Cursor. If Execute throws, the override is not reset.
-                        var currentCursor = this.Cursor;
+                        // The wait cursor is set through Mouse.OverrideCursor and the previous
+                        // override is restored, also when the check or Execute throws.
+                        var currentCursor = System.Windows.Input.Mouse.OverrideCursor;
                         System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
-
-                        ISelectable selectedItem = source.SelectionManager.LastSelectedItem;
-                        if (selectedItem != null && selectedItem is INode)
+                        try
                         {
-                            var node = selectedItem as INode;
-                            // Removal is checked again at execution time, since the selection may
-                            // have changed since CanExecute last ran; a refusal is reported with a
-                            // warning.
-                            if (source.CanRemoveNode(node))
+                            ISelectable selectedItem = source.SelectionManager.LastSelectedItem;
+                            if (selectedItem != null && selectedItem is INode)
                             {
-                                this.ParentCanvas.Model.DeleteElementCommand.Execute(node);
-                            }
-                            else
-                            {
-                                source.MessageBoxShow(Zaldato.TopologyEditor.UI.Properties.Resources.CanNotRemoveDevice, Zaldato.TopologyEditor.UI.Properties.Resources.AskRemoveDeviceTitel, EnumMessageBoxButton.OK, EnumMessageBoxImage.Warning);
+                                var node = selectedItem as INode;
+                                // Removal is checked again at execution time, since the selection may
+                                // have changed since CanExecute last ran; a refusal is reported with a
+                                // warning.
+                                if (source.CanRemoveNode(node))
+                                {
+                                    this.ParentCanvas.Model.DeleteElementCommand.Execute(node);
+                                }
+                                else
+                                {
+                                    source.MessageBoxShow(Zaldato.TopologyEditor.UI.Properties.Resources.CanNotRemoveDevice, Zaldato.TopologyEditor.UI.Properties.Resources.AskRemoveDeviceTitel, EnumMessageBoxButton.OK, EnumMessageBoxImage.Warning);
+                                }
                             }
                         }
-
-                        System.Windows.Input.Mouse.OverrideCursor = currentCursor;
+                        finally
+                        {
+                            System.Windows.Input.Mouse.OverrideCursor = currentCursor;
+                        }
                     }
                     break;
                 case EnumMessageBoxResult.No:
