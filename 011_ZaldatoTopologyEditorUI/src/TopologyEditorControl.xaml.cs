@@ -20,6 +20,12 @@ namespace Zaldato.TopologyEditor.UI
     private const string constShow = ">";
     private const string constCollapse = "<";
 
+    // One resolver for all instances, so opening the editor again neither stacks handlers nor keeps
+    // old controls alive.
+    private static ResolveEventHandler toolkitResolve;
+    // The window that holds the control's key bindings while it is loaded.
+    private Window bindingWindow;
+
     public static DependencyProperty ModelProperty =
     DependencyProperty.Register("Model", typeof(Zaldato.TopologyEditor.UI.ViewModels.TopologyEditorViewModel),
       typeof(TopologyEditorControl),
@@ -119,13 +125,14 @@ namespace Zaldato.TopologyEditor.UI
     public TopologyEditorControl()
     {
       // Damit die Version der WPFToolkit passt.
-      AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
+      AppDomain.CurrentDomain.AssemblyResolve -= toolkitResolve;
+      toolkitResolve = (sender, args) =>
       {
         // Only this exact assembly identity is redirected. Any other name returns null, so the
         // other resolvers and the default probing still get their turn.
         if (args.Name == "Xceed.Wpf.Toolkit, Version=2.4.0.0, Culture=neutral, PublicKeyToken=3e4669d2f30244f4")
         {
-          Assembly asm = GetType().Assembly;
+          Assembly asm = typeof(TopologyEditorControl).Assembly;
           // The toolkit DLL is loaded from the folder of this control's own assembly, not from the
           // application's base directory.
           var pathName = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(asm.Location), "Xceed.Wpf.Toolkit.dll");
@@ -133,6 +140,7 @@ namespace Zaldato.TopologyEditor.UI
         }
         return null;
       };
+      AppDomain.CurrentDomain.AssemblyResolve += toolkitResolve;
 
       InitializeComponent();
 
@@ -166,7 +174,8 @@ namespace Zaldato.TopologyEditor.UI
       if (w != null && w.InputBindings != null)
       {
         // The control's key bindings are copied onto the hosting window so shortcuts work while
-        // focus is elsewhere in the window. Each Loaded event adds them again.
+        // focus is elsewhere in the window. Each Loaded event adds them again; Unloaded removes them.
+        bindingWindow = w;
         foreach (InputBinding b in InputBindings)
         {
           if (b != null)
@@ -179,6 +188,15 @@ namespace Zaldato.TopologyEditor.UI
 
     private void UserControl_Unloaded(object sender, RoutedEventArgs e)
     {
+      if (bindingWindow != null)
+      {
+        foreach (InputBinding b in InputBindings)
+        {
+          bindingWindow.InputBindings.Remove(b);
+        }
+        bindingWindow = null;
+      }
+
       if (Model != null && Model.Topology != null)
       {
         // Unloading clears the topology source, so reloading the control starts without the

@@ -10,8 +10,9 @@ namespace Zaldato.TopologyEditor.UI
 		public TopologyEditorDialog( TopologyEditorViewModel model)
 		{
 			// Registered before InitializeComponent so the markup's toolkit reference resolves
-			// from this assembly's folder. Other names return null and fall through.
-			AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
+			// from this assembly's folder. Other names return null and fall through. Closing the
+			// dialog removes the handler again.
+			ResolveEventHandler toolkitResolve = (sender, args) =>
 			{
 				if (args.Name == "Xceed.Wpf.Toolkit, Version=2.4.0.0, Culture=neutral, PublicKeyToken=3e4669d2f30244f4")
 				{
@@ -21,6 +22,8 @@ namespace Zaldato.TopologyEditor.UI
 				}
 				return null;
 			};
+			AppDomain.CurrentDomain.AssemblyResolve += toolkitResolve;
+			Closed += delegate { AppDomain.CurrentDomain.AssemblyResolve -= toolkitResolve; };
 			DataContext = model;
             InitializeComponent();
         }
