@@ -1,5 +1,7 @@
+using System;
 using System.Linq;
 using Xunit;
+using Zaldato.Model.ProcessData;
 using Zaldato.XML.ProcessData;
 
 namespace Zaldato.Tests
@@ -54,6 +56,14 @@ namespace Zaldato.Tests
             Assert.Equal(42u, props[1].Value);
             Assert.Equal(true, props[2].Value);
             Assert.Equal(2, again.CommunicationDevices.Length);
+        }
+
+        [Fact]
+        public void SignalTypeConvertsSixtyFourBitValues()
+        {
+            object signed = SignalType.ToObject(SignalDataType.signed64, "-2", SignalDisplayMode.dec);
+            Assert.Equal(BitConverter.GetBytes(-2L), SignalType.GetBytes(signed));
+            Assert.Equal("18446744073709551615", SignalType.ToString(SignalDataType.unsigned64, ulong.MaxValue, SignalDisplayMode.dec));
         }
     }
 }

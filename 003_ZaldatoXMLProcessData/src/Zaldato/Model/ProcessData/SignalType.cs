@@ -571,9 +571,10 @@ namespace Zaldato.Model.ProcessData
                 }
                 else if (type == typeof(ulong))
                 {
-                    // The cast keeps the same 64 bits, so the hex, octal and binary digits match
-                    // those of the unsigned value.
-                    conversion = Convert.ToString((long)(ulong)data, convBase);
+                    // Decimal text comes from the unsigned value. In the other bases the cast keeps
+                    // the same 64 bits, so the hex, octal and binary digits match those of the
+                    // unsigned value.
+                    conversion = convBase == 10 ? ((ulong)data).ToString() : Convert.ToString((long)(ulong)data, convBase);
                 }
                 else if (type == typeof(long))
                 {
@@ -726,6 +727,8 @@ namespace Zaldato.Model.ProcessData
                     return BitConverter.GetBytes((uint)data);
                 else if (type == typeof( UInt64))
                     return BitConverter.GetBytes((UInt64)data);
+                else if (type == typeof(Int64))
+                    return BitConverter.GetBytes((Int64)data);
                 else if (type == typeof( UInt16))
                     return BitConverter.GetBytes((UInt16)data);                
                 else
