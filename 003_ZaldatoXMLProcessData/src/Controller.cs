@@ -58,7 +58,7 @@ namespace Zaldato.XML.ProcessData
 
         public override int GetHashCode()
         {
-            return systemTag.GetHashCode();
+            return systemTag == null ? 0 : systemTag.GetHashCode();
         }
 
         public void Remove(Property[] objColl)

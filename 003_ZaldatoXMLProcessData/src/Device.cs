@@ -56,7 +56,7 @@ using System.Linq;
 
         public override int GetHashCode()
         {
-            return systemTag.GetHashCode();
+            return systemTag == null ? 0 : systemTag.GetHashCode();
         }
 
         public void Remove(Property[] objColl)

@@ -254,7 +254,7 @@ namespace Zaldato.XML.ProcessData {
         }
         
         public override int GetHashCode() {
-            return this.systemTag.GetHashCode();
+            return this.systemTag == null ? 0 : this.systemTag.GetHashCode();
         }
         
         public void Remove(Property[] objColl) {
@@ -796,7 +796,7 @@ namespace Zaldato.XML.ProcessData {
         }
         
         public override int GetHashCode() {
-            return this.systemTag.GetHashCode();
+            return this.systemTag == null ? 0 : this.systemTag.GetHashCode();
         }
         
         public void Remove(Property[] objColl) {

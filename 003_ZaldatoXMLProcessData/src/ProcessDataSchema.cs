@@ -110,7 +110,7 @@ namespace Zaldato.XML.ProcessData {
         }
 
         public override int GetHashCode() {
-            return this.systemTag.GetHashCode();
+            return this.systemTag == null ? 0 : this.systemTag.GetHashCode();
         }
 
         public void Remove(Property[] objColl) {
