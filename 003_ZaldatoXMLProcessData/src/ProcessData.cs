@@ -925,6 +925,7 @@ namespace Zaldato.XML.ProcessData {
         
         public void Update(Property property) {
             id = property.id;
+            type = property.type;
             value = property.value;
         }
         
