@@ -41,7 +41,7 @@ namespace Zaldato.XML.ProcessData
         {
             get
             {
-                string sName = DisplayName;
+                string sName = DisplayName ?? string.Empty;
 
                 // Find square brackets in device name and extract the text in front of them
                 Regex regEx = new Regex(@"([^\\&%<>\[\]]*)\[([^\[\]]+)\]<([^()<>]+)>(?:\(\#(\d+)\))*$");
