@@ -157,14 +157,14 @@ namespace Zaldato.Tests
             ConfigurationDataSource loaded = new ConfigurationDataSource();
             loaded.Init(MasterTag, "channel", container);
             loaded.Load(storage);
-            Assert.Equal(0, loaded.IsDirty());
+            Assert.Equal(HRESULT.S_FALSE, loaded.IsDirty());     // IPersistStorage: S_OK is dirty, S_FALSE clean
             Assert.Equal(saved.GetParameters("/pdi:PDI"), loaded.GetParameters("/pdi:PDI"));
             Assert.Equal("Level", Device(loaded.GetParameters("/pdi:PDI")).Module.Single().Signal.Single().displayName);
 
             loaded.SetParameters("/pdi:PDIWorking", Isochronous(loaded.GetParameters("/pdi:PDIWorking"), "edited"));
-            Assert.Equal(1, loaded.IsDirty());
+            Assert.Equal(HRESULT.S_OK, loaded.IsDirty());
             loaded.Commit();
-            Assert.Equal(0, loaded.IsDirty());
+            Assert.Equal(HRESULT.S_FALSE, loaded.IsDirty());
         }
 
         [Fact]

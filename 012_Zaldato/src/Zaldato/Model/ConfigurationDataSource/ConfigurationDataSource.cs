@@ -435,7 +435,7 @@ namespace Zaldato.Model.ConfigurationDataSource
         }
         public int IsDirty()
         {
-            return TransientData.Equals(PersistentData) ? 0 : 1;
+            return TransientData.Equals(PersistentData) ? 1 : 0;
         }
 
         public void IsValid()
