@@ -142,6 +142,26 @@ namespace Zaldato.Tests
             Assert.Equal(string.Empty, exported);
         }
 
+        // A DTM that exports no process data.
+        class PlainDtm : Jigfdt.Fdt100.IDtm
+        {
+        }
+
+        [Fact]
+        public void ExportFailsWithoutTheMasterDtmAndDoesNotBlockTheNextExport()
+        {
+            Host.FdtContainer container = new Host.FdtContainer();
+            ConfigurationDataSource source = new ConfigurationDataSource();
+            source.Init(MasterTag, "channel", container);
+            string exported = string.Empty;
+            Assert.Equal(HRESULT.E_FAIL, source.ExportParameter(ref exported));
+
+            container.Dtms[MasterTag] = new PlainDtm();
+            Assert.Throws<InvalidCastException>(() => source.ExportParameter(ref exported));
+            container.Dtms[MasterTag] = new Host.Dtm { ProcessData = Master(true) };
+            Assert.Equal(HRESULT.S_OK, source.ExportParameter(ref exported));
+        }
+
         [Fact]
         public void SaveThenLoadGivesTheSameDataAndIsDirtyFollowsEdits()
         {

@@ -196,7 +196,7 @@ namespace Zaldato.Model.ConfigurationDataSource
                 Trace.Write("LoadMasterPdi:\n" + pdiXmlString + "\n");
 
             pdi = null;
-            if (Marshal.IsComObject(masterDtm))
+            if (null != masterDtm && Marshal.IsComObject(masterDtm))
                 Marshal.ReleaseComObject(masterDtm);
             masterDtm = null;
             ReleaseDtmForSystemTag(this.SystemTag);
@@ -333,11 +333,17 @@ namespace Zaldato.Model.ConfigurationDataSource
                 }
             }
 
-            ReloadData(bLoadPersistent, bLoadTransient);
+            long result;
+            try
+            {
+                ReloadData(bLoadPersistent, bLoadTransient);
 
-            long result = this.MergeData(this.PersistentData, ref parameter, this.FilterPdi, inputByteBoundary, outputByteBoundary, moduleByteAlignment);
-
-            this.ExportParameterIsActive = false;
+                result = this.MergeData(this.PersistentData, ref parameter, this.FilterPdi, inputByteBoundary, outputByteBoundary, moduleByteAlignment);
+            }
+            finally
+            {
+                this.ExportParameterIsActive = false;
+            }
             return result;
         }
 
