@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Xunit;
+using OLE = Microsoft.VisualStudio.OLE.Interop;
 using Zaldato.Model.ConfigurationDataSource;
 using Zaldato.Model.PdiDataStorage.Constants;
 using Zaldato.XML.ProcessData;
@@ -162,6 +164,26 @@ namespace Zaldato.Tests
             Assert.Equal(HRESULT.S_OK, source.ExportParameter(ref exported));
         }
 
+        // A storage whose streams can't be written, as on a full disk; its sub storages are itself.
+        class FullStorage : OLE.IStorage
+        {
+            public void CreateStorage(string name, uint mode, uint reserved1, uint reserved2, out OLE.IStorage storage) { storage = this; }
+            public void CreateStream(string name, uint mode, uint reserved1, uint reserved2, out OLE.IStream stream) { throw new COMException(name, unchecked((int)0x80030070)); }
+            public void OpenStream(string name, IntPtr reserved1, uint mode, uint reserved2, out OLE.IStream stream) { throw new NotImplementedException(); }
+            public void OpenStorage(string name, OLE.IStorage priority, uint mode, IntPtr exclude, uint reserved, out OLE.IStorage storage) { throw new NotImplementedException(); }
+            public void CopyTo(uint count, Guid[] exclude, IntPtr names, OLE.IStorage destination) { throw new NotImplementedException(); }
+            public void MoveElementTo(string name, OLE.IStorage destination, string newName, uint flags) { throw new NotImplementedException(); }
+            public void Commit(uint flags) { }
+            public void Revert() { throw new NotImplementedException(); }
+            public void EnumElements(uint reserved1, IntPtr reserved2, uint reserved3, out OLE.IEnumSTATSTG elements) { throw new NotImplementedException(); }
+            public void DestroyElement(string name) { throw new NotImplementedException(); }
+            public void RenameElement(string oldName, string newName) { throw new NotImplementedException(); }
+            public void SetElementTimes(string name, OLE.FILETIME[] created, OLE.FILETIME[] accessed, OLE.FILETIME[] modified) { throw new NotImplementedException(); }
+            public void SetClass(ref Guid clsid) { throw new NotImplementedException(); }
+            public void SetStateBits(uint bits, uint mask) { throw new NotImplementedException(); }
+            public void Stat(OLE.STATSTG[] stat, uint flags) { throw new NotImplementedException(); }
+        }
+
         [Fact]
         public void SaveThenLoadGivesTheSameDataAndIsDirtyFollowsEdits()
         {
@@ -171,6 +193,7 @@ namespace Zaldato.Tests
             saved.SetParameters("/pdi:PDI", Isochronous(saved.GetParameters("/pdi:PDI"), "iso"));
             Host.MemoryStorage storage = new Host.MemoryStorage();
             saved.Save(storage, 1);
+            Assert.Throws<COMException>(() => saved.Save(new FullStorage(), 1));    // the container learns of a failed save
 
             // The loaded source gets the child's fragment from the storage alone.
             container.Dtms.Remove(ChildTag);

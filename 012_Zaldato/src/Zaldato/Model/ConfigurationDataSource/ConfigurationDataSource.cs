@@ -643,6 +643,7 @@ namespace Zaldato.Model.ConfigurationDataSource
 #if DEBUG
                 Trace.Write(excep.ToString() + "\n");
 #endif
+                throw;
             }
         }
 
