@@ -140,8 +140,10 @@ namespace Zaldato.Tests
             source.OnChildParameterChanged(ChildTag);
 
             string exported = string.Empty;
-            Assert.Equal(HRESULT.DISP_E_OVERFLOW, source.ExportParameter(ref exported, 2, 5760, 1));
+            // The word takes bits 24..39 (module bit offset 16 + start bit 8): past 4 bytes, within 5.
+            Assert.Equal(HRESULT.DISP_E_OVERFLOW, source.ExportParameter(ref exported, 4, 5760, 1));
             Assert.Equal(string.Empty, exported);
+            Assert.Equal(HRESULT.S_OK, source.ExportParameter(ref exported, 5, 5760, 1));
         }
 
         // A DTM that exports no process data.

@@ -46,7 +46,7 @@ namespace Zaldato.Model.PdiDataStorage.ProcessDataMethodExtension
                 uint accessPathBit = 0;
                 if (origSignal.signalType == Zaldato.XML.ProcessData.SignalSignalType.input)
                 {
-                    deltaInSize = Zaldato.Model.ProcessData.SignalType.BitLength(origSignal.dataType) * arrayElements;
+                    deltaInSize = (uint)startOffset + Zaldato.Model.ProcessData.SignalType.BitLength(origSignal.dataType) * arrayElements;
                     // Example: module input offset 16 bits plus start 11 gives address 27, so byte
                     // 3, bit 3.
                     uint address = (uint)((int)moduleInBitOffset + startOffset);
@@ -55,7 +55,7 @@ namespace Zaldato.Model.PdiDataStorage.ProcessDataMethodExtension
                 }
                 else
                 {
-                    deltaOutSize = Zaldato.Model.ProcessData.SignalType.BitLength(origSignal.dataType) * arrayElements;
+                    deltaOutSize = (uint)startOffset + Zaldato.Model.ProcessData.SignalType.BitLength(origSignal.dataType) * arrayElements;
                     uint address = (uint)((int)moduleOutBitOffset + startOffset);
                     accessPathByte = address / 8;
                     accessPathBit = address - ((address / 8) * 8);
