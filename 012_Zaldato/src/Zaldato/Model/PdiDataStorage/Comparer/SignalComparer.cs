@@ -16,9 +16,9 @@ namespace Zaldato.Model.PdiDataStorage.Comparer
             //key for equality is systemTag!!
             Zaldato.XML.ProcessData.Property propL = left.Property.Where(prop => prop.id == 6100u).FirstOrDefault();
             Zaldato.XML.ProcessData.Property propR = right.Property.Where(prop => prop.id == 6100u).FirstOrDefault();
-            // Two signals both lacking property 6100 count as equal here.
+            // Two signals both lacking property 6100 are compared as signals (by systemTag), as GetHashCode hashes them.
             if(null == propR && null == propL)
-                return true;
+                return left.Equals(right);
             if(null != propL && null != propR)
             {
                 // Uses == on value, so this is a value comparison only if value is a string or
