@@ -125,23 +125,27 @@ namespace Zaldato.Model.ConfigurationDataSource
 
         private bool GetDeviceParameter(string deviceSystemTag, ref string parameter, string xmlPath = "/pdif:PDIFragment")
         {
+            IDtm child = null;
             try
             {
-                IDtm child = GetDtmForSystemTag(deviceSystemTag);
+                child = GetDtmForSystemTag(deviceSystemTag);
 
                 IDtmParameter param = (IDtmParameter)child;
                 parameter = param.GetParameters(xmlPath);
 
-                if (Marshal.IsComObject(child))
-                    Marshal.ReleaseComObject(child);
                 param = null;
-                ReleaseDtmForSystemTag(deviceSystemTag);
             }
             catch (Exception excep)
             {
                 Trace.Write(excep.ToString() + "\n");
                 parameter = excep.ToString();
                 return false;
+            }
+            finally
+            {
+                if (null != child && Marshal.IsComObject(child))
+                    Marshal.ReleaseComObject(child);
+                ReleaseDtmForSystemTag(deviceSystemTag);
             }
             return true;
         }
@@ -504,7 +508,7 @@ namespace Zaldato.Model.ConfigurationDataSource
 #if DEBUG
                 Trace.Write(excep.ToString() + "\n");
 #endif
-                return;
+                throw;
             }
 
             return;
@@ -541,7 +545,7 @@ namespace Zaldato.Model.ConfigurationDataSource
             }
             catch (Exception excep)
             {
-
+                Trace.Write(excep.ToString() + "\n");
             }
         }
 
