@@ -209,6 +209,8 @@ namespace Zaldato.Tests
             loaded.SetParameters("/pdi:PDIWorking", Isochronous(loaded.GetParameters("/pdi:PDIWorking"), "edited"));
             Assert.Equal(HRESULT.S_OK, loaded.IsDirty());
             loaded.Commit();
+            Assert.Equal(HRESULT.S_OK, loaded.IsDirty());       // committed, not yet saved
+            loaded.Save(storage, 1);
             Assert.Equal(HRESULT.S_FALSE, loaded.IsDirty());
         }
 

@@ -45,6 +45,8 @@ namespace Zaldato.Model.ConfigurationDataSource
         private DataModel persistentData = new DataModel();
         private DataModel topologyData = new DataModel();
         private DataModel transientData = new DataModel();
+        // The persistent data as last loaded from or saved to the project storage.
+        private DataModel storedData;
 
         #endregion
 
@@ -445,7 +447,9 @@ namespace Zaldato.Model.ConfigurationDataSource
         }
         public int IsDirty()
         {
-            return TransientData.Equals(PersistentData) ? 1 : 0;
+            // Dirty (S_OK) while the working data holds uncommitted edits or the persistent data
+            // differs from what the storage holds.
+            return TransientData.Equals(PersistentData) && PersistentData.Equals(storedData) ? 1 : 0;
         }
 
         public void IsValid()
@@ -501,6 +505,7 @@ namespace Zaldato.Model.ConfigurationDataSource
 
                 //overwrite for persistent data
                 this.PersistentData = new DataModel(this.TransientData);
+                this.storedData = new DataModel(this.PersistentData);
 
             }
             catch (Exception excep)
@@ -641,6 +646,7 @@ namespace Zaldato.Model.ConfigurationDataSource
                 {
                     PersistentData.ChildDtmProxies.Remove(systemTag);
                 }
+                this.storedData = new DataModel(this.PersistentData);
             }
             catch (Exception excep)
             {
