@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Xunit;
+using OLE = Microsoft.VisualStudio.OLE.Interop;
 using Zaldato.Model.ConfigurationDataSource;
 using Zaldato.Model.PdiDataStorage.Constants;
 using Zaldato.XML.ProcessData;
@@ -138,8 +140,50 @@ namespace Zaldato.Tests
             source.OnChildParameterChanged(ChildTag);
 
             string exported = string.Empty;
-            Assert.Equal(HRESULT.DISP_E_OVERFLOW, source.ExportParameter(ref exported, 2, 5760, 1));
+            // The word takes bits 24..39 (module bit offset 16 + start bit 8): past 4 bytes, within 5.
+            Assert.Equal(HRESULT.DISP_E_OVERFLOW, source.ExportParameter(ref exported, 4, 5760, 1));
             Assert.Equal(string.Empty, exported);
+            Assert.Equal(HRESULT.S_OK, source.ExportParameter(ref exported, 5, 5760, 1));
+        }
+
+        // A DTM that exports no process data.
+        class PlainDtm : Jigfdt.Fdt100.IDtm
+        {
+        }
+
+        [Fact]
+        public void ExportFailsWithoutTheMasterDtmAndDoesNotBlockTheNextExport()
+        {
+            Host.FdtContainer container = new Host.FdtContainer();
+            ConfigurationDataSource source = new ConfigurationDataSource();
+            source.Init(MasterTag, "channel", container);
+            string exported = string.Empty;
+            Assert.Equal(HRESULT.E_FAIL, source.ExportParameter(ref exported));
+
+            container.Dtms[MasterTag] = new PlainDtm();
+            Assert.Throws<InvalidCastException>(() => source.ExportParameter(ref exported));
+            container.Dtms[MasterTag] = new Host.Dtm { ProcessData = Master(true) };
+            Assert.Equal(HRESULT.S_OK, source.ExportParameter(ref exported));
+        }
+
+        // A storage whose streams can't be written, as on a full disk; its sub storages are itself.
+        class FullStorage : OLE.IStorage
+        {
+            public void CreateStorage(string name, uint mode, uint reserved1, uint reserved2, out OLE.IStorage storage) { storage = this; }
+            public void CreateStream(string name, uint mode, uint reserved1, uint reserved2, out OLE.IStream stream) { throw new COMException(name, unchecked((int)0x80030070)); }
+            public void OpenStream(string name, IntPtr reserved1, uint mode, uint reserved2, out OLE.IStream stream) { throw new NotImplementedException(); }
+            public void OpenStorage(string name, OLE.IStorage priority, uint mode, IntPtr exclude, uint reserved, out OLE.IStorage storage) { throw new NotImplementedException(); }
+            public void CopyTo(uint count, Guid[] exclude, IntPtr names, OLE.IStorage destination) { throw new NotImplementedException(); }
+            public void MoveElementTo(string name, OLE.IStorage destination, string newName, uint flags) { throw new NotImplementedException(); }
+            public void Commit(uint flags) { }
+            public void Revert() { throw new NotImplementedException(); }
+            public void EnumElements(uint reserved1, IntPtr reserved2, uint reserved3, out OLE.IEnumSTATSTG elements) { throw new NotImplementedException(); }
+            public void DestroyElement(string name) { throw new NotImplementedException(); }
+            public void RenameElement(string oldName, string newName) { throw new NotImplementedException(); }
+            public void SetElementTimes(string name, OLE.FILETIME[] created, OLE.FILETIME[] accessed, OLE.FILETIME[] modified) { throw new NotImplementedException(); }
+            public void SetClass(ref Guid clsid) { throw new NotImplementedException(); }
+            public void SetStateBits(uint bits, uint mask) { throw new NotImplementedException(); }
+            public void Stat(OLE.STATSTG[] stat, uint flags) { throw new NotImplementedException(); }
         }
 
         [Fact]
@@ -151,20 +195,23 @@ namespace Zaldato.Tests
             saved.SetParameters("/pdi:PDI", Isochronous(saved.GetParameters("/pdi:PDI"), "iso"));
             Host.MemoryStorage storage = new Host.MemoryStorage();
             saved.Save(storage, 1);
+            Assert.Throws<COMException>(() => saved.Save(new FullStorage(), 1));    // the container learns of a failed save
 
             // The loaded source gets the child's fragment from the storage alone.
             container.Dtms.Remove(ChildTag);
             ConfigurationDataSource loaded = new ConfigurationDataSource();
             loaded.Init(MasterTag, "channel", container);
             loaded.Load(storage);
-            Assert.Equal(0, loaded.IsDirty());
+            Assert.Equal(HRESULT.S_FALSE, loaded.IsDirty());     // IPersistStorage: S_OK is dirty, S_FALSE clean
             Assert.Equal(saved.GetParameters("/pdi:PDI"), loaded.GetParameters("/pdi:PDI"));
             Assert.Equal("Level", Device(loaded.GetParameters("/pdi:PDI")).Module.Single().Signal.Single().displayName);
 
             loaded.SetParameters("/pdi:PDIWorking", Isochronous(loaded.GetParameters("/pdi:PDIWorking"), "edited"));
-            Assert.Equal(1, loaded.IsDirty());
+            Assert.Equal(HRESULT.S_OK, loaded.IsDirty());
             loaded.Commit();
-            Assert.Equal(0, loaded.IsDirty());
+            Assert.Equal(HRESULT.S_OK, loaded.IsDirty());       // committed, not yet saved
+            loaded.Save(storage, 1);
+            Assert.Equal(HRESULT.S_FALSE, loaded.IsDirty());
         }
 
         [Fact]

@@ -45,6 +45,8 @@ namespace Zaldato.Model.ConfigurationDataSource
         private DataModel persistentData = new DataModel();
         private DataModel topologyData = new DataModel();
         private DataModel transientData = new DataModel();
+        // The persistent data as last loaded from or saved to the project storage.
+        private DataModel storedData;
 
         #endregion
 
@@ -125,23 +127,27 @@ namespace Zaldato.Model.ConfigurationDataSource
 
         private bool GetDeviceParameter(string deviceSystemTag, ref string parameter, string xmlPath = "/pdif:PDIFragment")
         {
+            IDtm child = null;
             try
             {
-                IDtm child = GetDtmForSystemTag(deviceSystemTag);
+                child = GetDtmForSystemTag(deviceSystemTag);
 
                 IDtmParameter param = (IDtmParameter)child;
                 parameter = param.GetParameters(xmlPath);
 
-                if (Marshal.IsComObject(child))
-                    Marshal.ReleaseComObject(child);
                 param = null;
-                ReleaseDtmForSystemTag(deviceSystemTag);
             }
             catch (Exception excep)
             {
                 Trace.Write(excep.ToString() + "\n");
                 parameter = excep.ToString();
                 return false;
+            }
+            finally
+            {
+                if (null != child && Marshal.IsComObject(child))
+                    Marshal.ReleaseComObject(child);
+                ReleaseDtmForSystemTag(deviceSystemTag);
             }
             return true;
         }
@@ -196,7 +202,7 @@ namespace Zaldato.Model.ConfigurationDataSource
                 Trace.Write("LoadMasterPdi:\n" + pdiXmlString + "\n");
 
             pdi = null;
-            if (Marshal.IsComObject(masterDtm))
+            if (null != masterDtm && Marshal.IsComObject(masterDtm))
                 Marshal.ReleaseComObject(masterDtm);
             masterDtm = null;
             ReleaseDtmForSystemTag(this.SystemTag);
@@ -333,11 +339,17 @@ namespace Zaldato.Model.ConfigurationDataSource
                 }
             }
 
-            ReloadData(bLoadPersistent, bLoadTransient);
+            long result;
+            try
+            {
+                ReloadData(bLoadPersistent, bLoadTransient);
 
-            long result = this.MergeData(this.PersistentData, ref parameter, this.FilterPdi, inputByteBoundary, outputByteBoundary, moduleByteAlignment);
-
-            this.ExportParameterIsActive = false;
+                result = this.MergeData(this.PersistentData, ref parameter, this.FilterPdi, inputByteBoundary, outputByteBoundary, moduleByteAlignment);
+            }
+            finally
+            {
+                this.ExportParameterIsActive = false;
+            }
             return result;
         }
 
@@ -435,7 +447,9 @@ namespace Zaldato.Model.ConfigurationDataSource
         }
         public int IsDirty()
         {
-            return TransientData.Equals(PersistentData) ? 0 : 1;
+            // Dirty (S_OK) while the working data holds uncommitted edits or the persistent data
+            // differs from what the storage holds.
+            return TransientData.Equals(PersistentData) && PersistentData.Equals(storedData) ? 1 : 0;
         }
 
         public void IsValid()
@@ -491,6 +505,7 @@ namespace Zaldato.Model.ConfigurationDataSource
 
                 //overwrite for persistent data
                 this.PersistentData = new DataModel(this.TransientData);
+                this.storedData = new DataModel(this.PersistentData);
 
             }
             catch (Exception excep)
@@ -498,7 +513,7 @@ namespace Zaldato.Model.ConfigurationDataSource
 #if DEBUG
                 Trace.Write(excep.ToString() + "\n");
 #endif
-                return;
+                throw;
             }
 
             return;
@@ -535,7 +550,7 @@ namespace Zaldato.Model.ConfigurationDataSource
             }
             catch (Exception excep)
             {
-
+                Trace.Write(excep.ToString() + "\n");
             }
         }
 
@@ -631,12 +646,14 @@ namespace Zaldato.Model.ConfigurationDataSource
                 {
                     PersistentData.ChildDtmProxies.Remove(systemTag);
                 }
+                this.storedData = new DataModel(this.PersistentData);
             }
             catch (Exception excep)
             {
 #if DEBUG
                 Trace.Write(excep.ToString() + "\n");
 #endif
+                throw;
             }
         }
 
