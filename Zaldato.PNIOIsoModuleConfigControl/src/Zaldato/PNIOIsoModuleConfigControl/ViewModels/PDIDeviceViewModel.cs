@@ -28,7 +28,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
     readonly string errorMessageInOutputStepSize = "ErrorMessageInOutputStepSize";
     readonly uint factor = 1000000;
     readonly string format = "F25";
-    readonly char leadingZero = '0';
+    readonly char trailingZero = '0';
 
     ObservableCollection<KeyValuePair<string, bool>> calculation =
       new ObservableCollection<KeyValuePair<string, bool>>();
@@ -169,7 +169,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
     {
       get
       {
-        return this.GenerateErrorMessageForDataErrorInforInterface(string.Empty);
+        return this.GenerateErrorMessageForDataErrorInfoInterface(string.Empty);
       }
     }
 
@@ -179,7 +179,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
     {
       get
       {
-        return this.GenerateErrorMessageForDataErrorInforInterface(string.Empty);
+        return this.GenerateErrorMessageForDataErrorInfoInterface(string.Empty);
       }
     }
 
@@ -444,7 +444,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
     {
       get
       {
-        return this.GenerateErrorMessageForDataErrorInforInterface(columnName);
+        return this.GenerateErrorMessageForDataErrorInfoInterface(columnName);
       }
     }
 
@@ -719,7 +719,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
     /// The messages are joined by new lines, with the final new line removed. It returns an empty
     /// string when there are no errors.
     /// </summary>
-    string GenerateErrorMessageForDataErrorInforInterface(string propertyName)
+    string GenerateErrorMessageForDataErrorInfoInterface(string propertyName)
     {
       var errors = this.GetErrors(propertyName);
 
@@ -782,7 +782,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
     /// This removes only the first entry with this key. It returns true only when something was
     /// removed, and ErrorsChanged is raised only then.
     /// </summary>
-    bool RemoveErrorMesage(string property, string messageKey)
+    bool RemoveErrorMessage(string property, string messageKey)
     {
       bool propertyExists = this.errorDictionary.ContainsKey(property);
 
@@ -909,7 +909,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
         return false;
       }
 
-      bool isValueRemoved = this.RemoveErrorMesage(property, this.errorMessageInOutputMax);
+      bool isValueRemoved = this.RemoveErrorMessage(property, this.errorMessageInOutputMax);
 
       if(isValueRemoved)
       {
@@ -935,7 +935,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
         return false;
       }
 
-      bool isValueRemoved = this.RemoveErrorMesage(property, this.errorMessageInOutputMin);
+      bool isValueRemoved = this.RemoveErrorMessage(property, this.errorMessageInOutputMin);
 
       if(isValueRemoved)
       {
@@ -983,7 +983,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
       {
         // The step is shown with 25 fixed decimals and trailing zeros trimmed, so 0.125 becomes
         // "0.125" instead of a rounded or exponent form.
-        bool noEqualValue = this.SetErrorMessage(property, this.errorMessageInOutputStepSize, stepTime.ToString(this.format).TrimEnd(this.leadingZero));
+        bool noEqualValue = this.SetErrorMessage(property, this.errorMessageInOutputStepSize, stepTime.ToString(this.format).TrimEnd(this.trailingZero));
 
         if(noEqualValue)
         {
@@ -993,7 +993,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
         return false;
       }
 
-      bool isValueRemoved = this.RemoveErrorMesage(property, this.errorMessageInOutputStepSize);
+      bool isValueRemoved = this.RemoveErrorMessage(property, this.errorMessageInOutputStepSize);
 
       if(isValueRemoved)
       {
