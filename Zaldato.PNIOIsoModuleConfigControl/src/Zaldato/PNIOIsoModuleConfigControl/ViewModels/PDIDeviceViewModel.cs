@@ -465,15 +465,13 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
 
           if(this.errorDictionary.TryGetValue(propertyName, out errorDictionaryEntry))
           {
-            var localEntry = errorDictionaryEntry.Select(item => new
+            return errorDictionaryEntry.Select(item => new
               {
                 item,
                 stringRepresentation = string.Format(
                   string.Format(Resources.ResourceManager.GetString(item.Item1), item.Item2))
               })
               .Select(a => a.stringRepresentation);
-
-            return localEntry;
           }
         }
         else
@@ -639,10 +637,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
     /// </summary>
     protected virtual bool SetTriStateProperty(bool? value)
     {
-      bool? localInternalTriState = this.triState;
-      bool? internalTriState = value;
-
-      if(localInternalTriState != internalTriState)
+      if(this.triState != value)
       {
         if(this.Required == false)
         {
@@ -784,8 +779,6 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
     /// </summary>
     bool RemoveErrorMessage(string property, string messageKey)
     {
-      bool propertyExists = this.errorDictionary.ContainsKey(property);
-
       List<Tuple<string, object>> value;
       bool isFound = this.errorDictionary.TryGetValue(
         property,
