@@ -186,7 +186,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.Service
         private static T GetIsochronousProperty<T>(IEnumerable<Property> propertyList, UInt32 propertyID)
         {
             // Only the first property with the id is used; any further ones are ignored.
-            var property = propertyList.Where(property1 => property1.id == propertyID).FirstOrDefault();
+            var property = propertyList.Where(propertyItem => propertyItem.id == propertyID).FirstOrDefault();
 
             // A missing property yields default(T), which is null for the class types used here.
             // Callers treat that as "not isochronous at this level". The property value is

@@ -98,8 +98,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.Service
             {
                 XmlReader reader = XmlReader.Create(new StringReader(data), settings);
                 XmlSerializer serializer = new XmlSerializer(typeof(T));
-                T result = (T)serializer.Deserialize(reader);
-                return result;
+                return (T)serializer.Deserialize(reader);
             }
             catch (Exception ex)
             {
