@@ -28,7 +28,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
     readonly string errorMessageInOutputStepSize = "ErrorMessageInOutputStepSize";
     readonly uint factor = 1000000;
     readonly string format = "F25";
-    readonly char leadingZero = '0';
+    readonly char trailingZero = '0';
 
     ObservableCollection<KeyValuePair<string, bool>> calculation =
       new ObservableCollection<KeyValuePair<string, bool>>();
@@ -169,7 +169,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
     {
       get
       {
-        return this.GenerateErrorMessageForDataErrorInforInterface(string.Empty);
+        return this.GenerateErrorMessageForDataErrorInfoInterface(string.Empty);
       }
     }
 
@@ -179,7 +179,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
     {
       get
       {
-        return this.GenerateErrorMessageForDataErrorInforInterface(string.Empty);
+        return this.GenerateErrorMessageForDataErrorInfoInterface(string.Empty);
       }
     }
 
@@ -444,7 +444,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
     {
       get
       {
-        return this.GenerateErrorMessageForDataErrorInforInterface(columnName);
+        return this.GenerateErrorMessageForDataErrorInfoInterface(columnName);
       }
     }
 
@@ -465,15 +465,13 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
 
           if(this.errorDictionary.TryGetValue(propertyName, out errorDictionaryEntry))
           {
-            var localEntry = errorDictionaryEntry.Select(item => new
+            return errorDictionaryEntry.Select(item => new
               {
                 item,
                 stringRepresentation = string.Format(
                   string.Format(Resources.ResourceManager.GetString(item.Item1), item.Item2))
               })
               .Select(a => a.stringRepresentation);
-
-            return localEntry;
           }
         }
         else
@@ -639,10 +637,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
     /// </summary>
     protected virtual bool SetTriStateProperty(bool? value)
     {
-      bool? localInternalTriState = this.triState;
-      bool? internalTriState = value;
-
-      if(localInternalTriState != internalTriState)
+      if(this.triState != value)
       {
         if(this.Required == false)
         {
@@ -719,7 +714,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
     /// The messages are joined by new lines, with the final new line removed. It returns an empty
     /// string when there are no errors.
     /// </summary>
-    string GenerateErrorMessageForDataErrorInforInterface(string propertyName)
+    string GenerateErrorMessageForDataErrorInfoInterface(string propertyName)
     {
       var errors = this.GetErrors(propertyName);
 
@@ -782,10 +777,8 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
     /// This removes only the first entry with this key. It returns true only when something was
     /// removed, and ErrorsChanged is raised only then.
     /// </summary>
-    bool RemoveErrorMesage(string property, string messageKey)
+    bool RemoveErrorMessage(string property, string messageKey)
     {
-      bool propertyExists = this.errorDictionary.ContainsKey(property);
-
       List<Tuple<string, object>> value;
       bool isFound = this.errorDictionary.TryGetValue(
         property,
@@ -909,7 +902,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
         return false;
       }
 
-      bool isValueRemoved = this.RemoveErrorMesage(property, this.errorMessageInOutputMax);
+      bool isValueRemoved = this.RemoveErrorMessage(property, this.errorMessageInOutputMax);
 
       if(isValueRemoved)
       {
@@ -935,7 +928,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
         return false;
       }
 
-      bool isValueRemoved = this.RemoveErrorMesage(property, this.errorMessageInOutputMin);
+      bool isValueRemoved = this.RemoveErrorMessage(property, this.errorMessageInOutputMin);
 
       if(isValueRemoved)
       {
@@ -983,7 +976,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
       {
         // The step is shown with 25 fixed decimals and trailing zeros trimmed, so 0.125 becomes
         // "0.125" instead of a rounded or exponent form.
-        bool noEqualValue = this.SetErrorMessage(property, this.errorMessageInOutputStepSize, stepTime.ToString(this.format).TrimEnd(this.leadingZero));
+        bool noEqualValue = this.SetErrorMessage(property, this.errorMessageInOutputStepSize, stepTime.ToString(this.format).TrimEnd(this.trailingZero));
 
         if(noEqualValue)
         {
@@ -993,7 +986,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl.ViewModels
         return false;
       }
 
-      bool isValueRemoved = this.RemoveErrorMesage(property, this.errorMessageInOutputStepSize);
+      bool isValueRemoved = this.RemoveErrorMessage(property, this.errorMessageInOutputStepSize);
 
       if(isValueRemoved)
       {
