@@ -228,9 +228,9 @@ namespace Zaldato.TopologyEditor.Core
             }
         }
 
-        public ITopologyConnection GetConnection(string connnectionID)
+        public ITopologyConnection GetConnection(string connectionID)
         {
-            return Connections.FirstOrDefault(c => c.ID == connnectionID);
+            return Connections.FirstOrDefault(c => c.ID == connectionID);
         }
 
         public bool AddPort(ITopologyDevicePort port, string deviceID)

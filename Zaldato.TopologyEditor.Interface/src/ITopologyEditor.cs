@@ -27,7 +27,7 @@ namespace Zaldato.TopologyEditor.Interface
 		bool AddConnection(ITopologyConnection connection);
 		void RemoveConnection(ITopologyConnection connection);
 		void RemoveConnection(string connectionID);
-		ITopologyConnection GetConnection(string connnectionID);
+		ITopologyConnection GetConnection(string connectionID);
 
 		bool AddPort(ITopologyDevicePort port, string deviceID);
 		void RemovePort(ITopologyDevicePort port);
