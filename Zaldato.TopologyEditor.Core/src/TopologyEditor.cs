@@ -355,8 +355,7 @@ namespace Zaldato.TopologyEditor.Core
 
         public ITopologyPlugin CreatePlugin(string profileName)
         {
-            ITopologyPlugin plugin = compositionContainer.GetExportedValueOrDefault<ITopologyPlugin>(profileName);
-            return plugin;
+            return compositionContainer.GetExportedValueOrDefault<ITopologyPlugin>(profileName);
         }
 
 
