@@ -250,9 +250,9 @@ namespace Zaldato.TopologyEditor.Manager
             AssemblyResolver resolver = new AssemblyResolver();
             string assemblyLocation = Path.GetDirectoryName(this.GetType().Assembly.Location);
             string de = Path.Combine(assemblyLocation, "de");
-            var s = Directory.GetFiles(de, "*.dll");
+            var dllFiles = Directory.GetFiles(de, "*.dll");
 
-            foreach(string dllFile in s)
+            foreach(string dllFile in dllFiles)
             {
                 resolver.LoadAssemblyFrom(dllFile);
             }
