@@ -228,9 +228,9 @@ namespace Zaldato.TopologyEditor.Core
             }
         }
 
-        public ITopologyConnection GetConnection(string connnectionID)
+        public ITopologyConnection GetConnection(string connectionID)
         {
-            return Connections.FirstOrDefault(c => c.ID == connnectionID);
+            return Connections.FirstOrDefault(c => c.ID == connectionID);
         }
 
         public bool AddPort(ITopologyDevicePort port, string deviceID)
@@ -355,8 +355,7 @@ namespace Zaldato.TopologyEditor.Core
 
         public ITopologyPlugin CreatePlugin(string profileName)
         {
-            ITopologyPlugin plugin = compositionContainer.GetExportedValueOrDefault<ITopologyPlugin>(profileName);
-            return plugin;
+            return compositionContainer.GetExportedValueOrDefault<ITopologyPlugin>(profileName);
         }
 
 
