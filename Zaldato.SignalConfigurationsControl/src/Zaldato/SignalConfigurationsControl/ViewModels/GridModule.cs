@@ -311,7 +311,7 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
                 // Absolute bit address of the first signal, e.g. ByteOffset 3 and BitOffset 2 give
                 // 3 * 8 + 2 = 26. Each later signal must start exactly where the previous one
                 // ended.
-                ulong groupededdressOfNextBit = SelectedGridSignals.First().Value.ByteOffset * 8 + SelectedGridSignals.First().Value.BitOffset;
+                ulong groupedAddressOfNextBit = SelectedGridSignals.First().Value.ByteOffset * 8 + SelectedGridSignals.First().Value.BitOffset;
                 SignalSignalType type = SelectedGridSignals.First().Value.PDISignal.signalType;
                 string nodeReference = SelectedGridSignals.First().Value.PDISignal.nodeReference;
 
@@ -335,7 +335,7 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
                     }
 
                     // check whether the sequence of signals is byte-wise gap-less
-                    if (groupededdressOfNextBit != groupedAddress)
+                    if (groupedAddressOfNextBit != groupedAddress)
                     {
                         return false;
                     }
@@ -353,7 +353,7 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
                     }
 
                     // compute the address (bit position) of the next subsequent signal and remember the current signal type to drive the subsequent iteration forward
-                    groupededdressOfNextBit += selectedGridSignal.Value.SignalBitLength;
+                    groupedAddressOfNextBit += selectedGridSignal.Value.SignalBitLength;
                 }
 
                 // again, if there are currently type-transformation matches for the selection, the group is valid
@@ -380,7 +380,7 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
                     return false;
                 }
 
-                ulong groupededdressOfNextBit = SelectedGridSignals.First().Value.ByteOffset * 8 + SelectedGridSignals.First().Value.BitOffset;
+                ulong groupedAddressOfNextBit = SelectedGridSignals.First().Value.ByteOffset * 8 + SelectedGridSignals.First().Value.BitOffset;
 
                 SignalSignalType type = SelectedGridSignals.First().Value.PDISignal.signalType;
 
@@ -406,13 +406,13 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
                     }
 
                     // check whether the sequence of signals is byte-wise gap-less
-                    if (groupededdressOfNextBit != groupedAddress)
+                    if (groupedAddressOfNextBit != groupedAddress)
                     {
                         return false;
                     }
 
                     // compute the address (bit position) of the next subsequent signal and remember the current signal type to drive the subsequent iteration forward
-                    groupededdressOfNextBit += selectedGridSignal.Value.SignalBitLength;
+                    groupedAddressOfNextBit += selectedGridSignal.Value.SignalBitLength;
                 }
 
                 // The whole array must fill complete bytes, e.g. three contiguous 4-bit signals
