@@ -1029,13 +1029,13 @@ namespace Zaldato.SignalConfigurationsControl.ViewModels
             }
         }
 
-        private void OnEnabledEvent(bool obj)
+        private void OnEnabledEvent(bool enabled)
         {
-            this.IsEnabled = obj;
+            this.IsEnabled = enabled;
 
             // When disabled, an open dialog is cancelled through the same command as the Cancel
             // button, so it closes and its edits are discarded.
-            if (!obj &&  this.ConfigWindowState == WindowState.Open)
+            if (!enabled &&  this.ConfigWindowState == WindowState.Open)
                 this.SignalConfigCancelCommand.Execute(null);
         }
 
