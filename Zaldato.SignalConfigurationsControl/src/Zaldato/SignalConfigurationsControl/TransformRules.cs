@@ -399,7 +399,7 @@ namespace Zaldato.SignalConfigurationsControl
 
                     if (remainingBits > 0)
                     {
-                        var bytes = (long )(remainingBits / 8);
+                        var bytes = remainingBits / 8;
                         for (long i = 0; i < bytes; i++)
                         {
                             resultTypes.Add(SignalDataType.@byte);
@@ -448,7 +448,7 @@ namespace Zaldato.SignalConfigurationsControl
                     }
                     if (remainingBits > 0)
                     {
-                        var bytes = (long )(remainingBits/8);
+                        var bytes = remainingBits/8;
                         long rest  = 0;
                         // For a scalar source, the leftover becomes single bytes, as in
                         // GetTransformedTypes.
