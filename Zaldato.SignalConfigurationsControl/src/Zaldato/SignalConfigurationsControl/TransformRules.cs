@@ -572,8 +572,8 @@ namespace Zaldato.SignalConfigurationsControl
              {
                  // Every allowed type at most as wide as the key is a candidate. Split results
                  // therefore include the key's own type if it is allowed.
-                 List<SignalDataType> mat = listAllowedDataTypes.Where(dt => SignalType.BitLength(dt) <= SignalType.BitLength(type)).ToList();
-                mapMatchingSplitTypes.Add(type, mat);
+                 List<SignalDataType> matchingTypes = listAllowedDataTypes.Where(dt => SignalType.BitLength(dt) <= SignalType.BitLength(type)).ToList();
+                mapMatchingSplitTypes.Add(type, matchingTypes);
           } 
         }
     }
