@@ -626,7 +626,7 @@ namespace Zaldato.Model.ProcessData
 
             string result = strConvert;
             // This holds the byte count from Length, not the bit count.
-            uint bitLength = Length(signalDataType);
+            uint byteLength = Length(signalDataType);
             int convertDiff;
             switch (dispMode)
             {
@@ -634,17 +634,17 @@ namespace Zaldato.Model.ProcessData
 
                     // Each byte takes two hex digits. For example, word 0x1F gives "1f", and the
                     // difference is 4 - 2 = 2.
-                    convertDiff = (int)(bitLength * 2) - strConvert.Length;
+                    convertDiff = (int)(byteLength * 2) - strConvert.Length;
                     if (convertDiff < 0)
                     {                        
                         // Only the odd widths have surplus leading digits removed. For example, a
                         // 3 byte value written with 8 digits loses its first 2, which leaves the 6
                         // digits of 24 bits.
-                        if (bitLength == 1 ||
-                            bitLength == 3 ||
-                            bitLength == 5 ||
-                            bitLength == 6 ||
-                            bitLength == 7)
+                        if (byteLength == 1 ||
+                            byteLength == 3 ||
+                            byteLength == 5 ||
+                            byteLength == 6 ||
+                            byteLength == 7)
                         {
                             strConvert=strConvert.Remove(0, convertDiff*-1);
                             convertDiff = 0;
@@ -679,11 +679,11 @@ namespace Zaldato.Model.ProcessData
                     }
                     else if (convertDiff < 0)
                     {
-                        if (bitLength == 1 ||
-                            bitLength == 3 ||
-                            bitLength == 5 ||
-                            bitLength == 6 ||
-                            bitLength == 7)
+                        if (byteLength == 1 ||
+                            byteLength == 3 ||
+                            byteLength == 5 ||
+                            byteLength == 6 ||
+                            byteLength == 7)
                         {
                             // As in hex, only the odd widths have their surplus leading digits
                             // removed.
