@@ -176,9 +176,9 @@ namespace Zaldato.XML.ProcessData
                 case 16:
                 case 2:
                     // Characters per byte: 2 hex digits, 8 binary digits.
-                    int offset = baseType == 16 ? 2 : 8;
+                    int charsPerByte = baseType == 16 ? 2 : 8;
 
-                    int restLen = (str.Length - ByteSize * offset);
+                    int restLen = (str.Length - ByteSize * charsPerByte);
 
                     if (restLen > 0)
                     {
