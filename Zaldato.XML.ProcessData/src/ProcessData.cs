@@ -437,12 +437,12 @@ namespace Zaldato.XML.ProcessData {
         
         public string XML() {
             System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(ProcessData));
-            System.IO.MemoryStream reader = new System.IO.MemoryStream();
-            serializer.Serialize(reader, this);
-            reader.Flush();
-            reader.Position = 0;
-            System.IO.StreamReader outStream = new System.IO.StreamReader(reader);
-            return outStream.ReadToEnd();
+            System.IO.MemoryStream stream = new System.IO.MemoryStream();
+            serializer.Serialize(stream, this);
+            stream.Flush();
+            stream.Position = 0;
+            System.IO.StreamReader reader = new System.IO.StreamReader(stream);
+            return reader.ReadToEnd();
         }
     }
     
