@@ -69,15 +69,15 @@ using System.Linq;
             }
         }
 
-        public void Remove(Device[] adapters)
+        public void Remove(Device[] devices)
         {
-            if(adapters.Length != 0)
+            if(devices.Length != 0)
             {
-                this.Device = Enumerable.ToArray<Device>(Enumerable.Except(this.Device, adapters));
+                this.Device = Enumerable.ToArray<Device>(Enumerable.Except(this.Device, devices));
 
                 var dEvent = DeviceRemoved;
                 if (dEvent != null)
-                    dEvent(this, new EventArgDevice<Device>(adapters));
+                    dEvent(this, new EventArgDevice<Device>(devices));
             }            
         }
         
