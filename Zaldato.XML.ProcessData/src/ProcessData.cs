@@ -932,30 +932,30 @@ namespace Zaldato.XML.ProcessData {
         private string ConvertFromObject(object data) {
             byte[] bArray;
             if ((data.GetType()==typeof(short))) {
-                type = 2;
+                type = (ushort)VariantType.VT_I2;
                 bArray = BitConverter.GetBytes((short)data);
             } else {
                 if ((data.GetType()==typeof(int))) {
-                    type = 3;
+                    type = (ushort)VariantType.VT_I4;
                     bArray = BitConverter.GetBytes((int)data);
                 } else {
                     if ((data.GetType()==typeof(float))) {
-                        type = 4;
+                        type = (ushort)VariantType.VT_R4;
                         bArray = BitConverter.GetBytes((float)data);
                     } else {
                         if ((data.GetType()==typeof(double))) {
-                            type = 5;
+                            type = (ushort)VariantType.VT_R8;
                             bArray = BitConverter.GetBytes((double)data);
                         } else {
                             if ((data.GetType()==typeof(string))) {
-                                type = 8;
+                                type = (ushort)VariantType.VT_BSTR;
                                 bArray = new byte[(data.ToString().Length * 2)];
                                 byte[] strArray;
                                 strArray = System.Text.Encoding.Unicode.GetBytes(data.ToString());
                                 Array.Copy(strArray, 0, bArray, 0, strArray.Length);
                             } else {
                                 if ((data.GetType()==typeof(bool))) {
-                                    type = 11;
+                                    type = (ushort)VariantType.VT_BOOL;
                                     if ((bool)data) {
                                         bArray = BitConverter.GetBytes((short)-1);
                                     } else {
@@ -963,30 +963,30 @@ namespace Zaldato.XML.ProcessData {
                                     }
                                 } else {
                                     if ((data.GetType()==typeof(sbyte))) {
-                                        type = 16;
+                                        type = (ushort)VariantType.VT_I1;
                                         sbyte sByte = 0;
                                         sByte = (sbyte)data;
                                         bArray = new byte[1] { (byte)sByte};
                                     } else {
                                         if ((data.GetType()==typeof(byte))) {
-                                            type = 17;
+                                            type = (ushort)VariantType.VT_UI1;
                                             bArray = new byte[1] {(byte)data};
                                         } else {
                                             if (((data.GetType()==typeof(char))
                                                         || (data.GetType()==typeof(ushort)))) {
-                                                type = 18;
+                                                type = (ushort)VariantType.VT_UI2;
                                                 bArray = BitConverter.GetBytes(Convert.ToUInt16(data));
                                             } else {
                                                 if ((data.GetType()==typeof(uint))) {
-                                                    type = 19;
+                                                    type = (ushort)VariantType.VT_UI4;
                                                     bArray = BitConverter.GetBytes((uint)data);
                                                 } else {
                                                     if ((data.GetType()==typeof(long))) {
-                                                        type = 20;
+                                                        type = (ushort)VariantType.VT_I8;
                                                         bArray = BitConverter.GetBytes((long)data);
                                                     } else {
                                                         if ((data.GetType()==typeof(ulong))) {
-                                                            type = 21;
+                                                            type = (ushort)VariantType.VT_UI8;
                                                             bArray = BitConverter.GetBytes((ulong)data);
                                                         } else {
                                                             System.Diagnostics.Trace.Assert(false, "Unknown type");
