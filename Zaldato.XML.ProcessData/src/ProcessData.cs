@@ -964,9 +964,7 @@ namespace Zaldato.XML.ProcessData {
                                 } else {
                                     if ((data.GetType()==typeof(sbyte))) {
                                         type = (ushort)VariantType.VT_I1;
-                                        sbyte sByte = 0;
-                                        sByte = (sbyte)data;
-                                        bArray = new byte[1] { (byte)sByte};
+                                        bArray = new byte[1] { (byte)(sbyte)data};
                                     } else {
                                         if ((data.GetType()==typeof(byte))) {
                                             type = (ushort)VariantType.VT_UI1;
