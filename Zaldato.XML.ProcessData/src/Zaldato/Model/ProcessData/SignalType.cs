@@ -625,7 +625,6 @@ namespace Zaldato.Model.ProcessData
             }
 
             string result = strConvert;
-            // This holds the byte count from Length, not the bit count.
             uint byteLength = Length(signalDataType);
             int convertDiff;
             switch (dispMode)
