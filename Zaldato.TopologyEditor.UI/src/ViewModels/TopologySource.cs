@@ -236,11 +236,11 @@ namespace Zaldato.TopologyEditor.UI.ViewModels
 
                         if (conn != null)
                         {
-                            ITopologyDevice deviceForPortID = topologyEditor.GetDeviceForPortID(conn.SourcePortID);
-                            ITopologyDevice deviceForPortID2 = topologyEditor.GetDeviceForPortID(conn.DestinationPortID);
+                            ITopologyDevice sourceDevice = topologyEditor.GetDeviceForPortID(conn.SourcePortID);
+                            ITopologyDevice destinationDevice = topologyEditor.GetDeviceForPortID(conn.DestinationPortID);
                             // A connection is attached when either of its ports resolves to this
                             // device; ports that resolve to no device are ignored.
-                            if ((deviceForPortID != null && deviceForPortID.ID == device.ID) || (deviceForPortID2 != null && deviceForPortID2.ID == device.ID))
+                            if ((sourceDevice != null && sourceDevice.ID == device.ID) || (destinationDevice != null && destinationDevice.ID == device.ID))
                             {
                                 this.RemoveConnection(connection);
                             }
@@ -282,9 +282,9 @@ namespace Zaldato.TopologyEditor.UI.ViewModels
 
                     if (conn != null)
                     {
-                        ITopologyDevice deviceForPortID = topologyEditor.GetDeviceForPortID(conn.SourcePortID);
-                        ITopologyDevice deviceForPortID2 = topologyEditor.GetDeviceForPortID(conn.DestinationPortID);
-                        if ((deviceForPortID != null && deviceForPortID.ID == device.ID) || (deviceForPortID2 != null && deviceForPortID2.ID == device.ID))
+                        ITopologyDevice sourceDevice = topologyEditor.GetDeviceForPortID(conn.SourcePortID);
+                        ITopologyDevice destinationDevice = topologyEditor.GetDeviceForPortID(conn.DestinationPortID);
+                        if ((sourceDevice != null && sourceDevice.ID == device.ID) || (destinationDevice != null && destinationDevice.ID == device.ID))
                         {
                             if (!this.CanRemoveConnection(connection))
                             {
