@@ -428,7 +428,7 @@ namespace Zaldato.TopologyEditor.UI.ViewModels
 
             try
             {
-                StringReader coloumnStreamReader = new StringReader(uiParameters);
+                StringReader positionsReader = new StringReader(uiParameters);
                 // DTDs are rejected and no external resources are resolved while reading the
                 // position XML.
                 XmlReaderSettings readerSettings = new XmlReaderSettings
@@ -436,12 +436,12 @@ namespace Zaldato.TopologyEditor.UI.ViewModels
                     DtdProcessing = DtdProcessing.Prohibit,
                     XmlResolver = null
                 };
-                XmlReader coloumnXmlReader = XmlReader.Create(coloumnStreamReader, readerSettings);
-                XmlSerializer coloumnSerializer = new XmlSerializer(typeof(List<UIElementPosition>));
+                XmlReader positionsXmlReader = XmlReader.Create(positionsReader, readerSettings);
+                XmlSerializer positionsSerializer = new XmlSerializer(typeof(List<UIElementPosition>));
                 // Deserialize finishes before any position is added, so malformed XML adds
                 // nothing. An empty position block, which GetUIParameters writes when there are no
                 // positions, also throws here and lands in the catch below.
-                List<UIElementPosition> uiElementPositionList = (List<UIElementPosition>)coloumnSerializer.Deserialize(coloumnXmlReader);
+                List<UIElementPosition> uiElementPositionList = (List<UIElementPosition>)positionsSerializer.Deserialize(positionsXmlReader);
 
                 if (uiElementPositionList != null && uiElementPositionList.Count > 0)
                 {
@@ -776,10 +776,10 @@ namespace Zaldato.TopologyEditor.UI.ViewModels
             // serialisiert die Koordinaten der UI-Elemente
             if (positions.Count > 0)
             {
-                XmlSerializer coloumnSerializer = new XmlSerializer(typeof(List<UIElementPosition>));
-                StringWriter coloumnWriter = new StringWriter();
-                coloumnSerializer.Serialize(coloumnWriter, positions);
-                pos = coloumnWriter.ToString();
+                XmlSerializer positionsSerializer = new XmlSerializer(typeof(List<UIElementPosition>));
+                StringWriter positionsWriter = new StringWriter();
+                positionsSerializer.Serialize(positionsWriter, positions);
+                pos = positionsWriter.ToString();
             }
 
             // holt die Parameter vom Plugin
