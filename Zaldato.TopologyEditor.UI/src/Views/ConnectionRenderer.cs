@@ -380,7 +380,7 @@ namespace Zaldato.TopologyEditor.UI.Views
                     // The rectangle has zero height (both points share routingY), so it only
                     // intersects rectangles on the same lane that overlap horizontally.
                     Rect newUsedRect = new Rect(startToConnectionSlotPosition, connectionSlotPositionToNext);
-                    AddUsedRectange(connectionSlot, newUsedRect);
+                    AddUsedRectangle(connectionSlot, newUsedRect);
 
 
                     if (endContainerIndex == containerIndex)
@@ -394,7 +394,7 @@ namespace Zaldato.TopologyEditor.UI.Views
             return listPoints;
         }
 
-        private void AddUsedRectange(ConnectionSlotViewModel freeConnectionSlot, Rect usedRect)
+        private void AddUsedRectangle(ConnectionSlotViewModel freeConnectionSlot, Rect usedRect)
         {
             if (!connectionSlotUsage.ContainsKey(freeConnectionSlot))
             {
@@ -441,11 +441,11 @@ namespace Zaldato.TopologyEditor.UI.Views
             while (container == null);
 
             ConnectionSlotViewModel result = null;
-            int freeSlots = 0;
+            int scannedSlots = 0;
 
             foreach (ConnectionSlotViewModel viewModel in container.ConnectionSlots)
             {
-                freeSlots++;
+                scannedSlots++;
 
                 if (!connectionSlotUsage.ContainsKey(viewModel))
                 {
@@ -464,7 +464,7 @@ namespace Zaldato.TopologyEditor.UI.Views
                 }
             }
 
-            if (freeSlots == container.ConnectionSlots.Count())
+            if (scannedSlots == container.ConnectionSlots.Count())
             {
                 container.RequestAdditionalConnectionSlots();
             }
@@ -474,9 +474,9 @@ namespace Zaldato.TopologyEditor.UI.Views
                 containerSlotCount.Add(containerIndex, 0);
             }
 
-            if (containerSlotCount[containerIndex] < freeSlots)
+            if (containerSlotCount[containerIndex] < scannedSlots)
             {
-                containerSlotCount[containerIndex] = freeSlots;
+                containerSlotCount[containerIndex] = scannedSlots;
             }
 
             return result;
