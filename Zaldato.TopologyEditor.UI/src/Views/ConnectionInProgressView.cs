@@ -47,7 +47,7 @@ namespace Zaldato.TopologyEditor.UI.Views
 
 		public ConnectionInProgressView()
 		{
-			MouseDown += ConnectionView_MouseDown;
+			MouseDown += ConnectionInProgressView_MouseDown;
 		}
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace Zaldato.TopologyEditor.UI.Views
         /// canvas. The event is marked handled only when the data context is selectable; otherwise
         /// it bubbles on to the parents.
         /// </summary>
-        void ConnectionView_MouseDown( object sender, System.Windows.Input.MouseButtonEventArgs e )
+        void ConnectionInProgressView_MouseDown( object sender, System.Windows.Input.MouseButtonEventArgs e )
         {
             var parent = Parent;
             var selectable = DataContext as ISelectable;
@@ -66,10 +66,10 @@ namespace Zaldato.TopologyEditor.UI.Views
                 selectable.IsSelected = true;
                 if(parent != null)
                 {
-                    var cont = UIHelper.FindParent<TopologyCanvas>(parent);
-                    if(cont != null)
+                    var canvas = UIHelper.FindParent<TopologyCanvas>(parent);
+                    if(canvas != null)
                     {
-                        cont.Focus();
+                        canvas.Focus();
                     }
                 }
                 e.Handled = true;
