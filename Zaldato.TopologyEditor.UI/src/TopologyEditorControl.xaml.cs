@@ -329,7 +329,7 @@ namespace Zaldato.TopologyEditor.UI
         return;
       }
       // die Column des Eigenschaftsfensters bestimmen
-      ColumnDefinition dictionaryCol = grid.ColumnDefinitions[currentCol + 2];
+      ColumnDefinition propertiesCol = grid.ColumnDefinitions[currentCol + 2];
       if (button != null)
       {
         // Collapsing sets the column width to 0 and flips the button to "<".
@@ -337,7 +337,7 @@ namespace Zaldato.TopologyEditor.UI
         {
           // collapsed
           //fenstergröße = 0 
-          dictionaryCol.Width = new GridLength(0);
+          propertiesCol.Width = new GridLength(0);
           // Schaltfläche wechsel auf Anzeigemodus für das Eigenschaftsfenster
           button.Content = constCollapse;
         }
@@ -346,7 +346,7 @@ namespace Zaldato.TopologyEditor.UI
           // expand
           //fenstergröße =  Breite des PropertyGrid
           double width = TopologyPropertyGrid.ActualWidth;
-          dictionaryCol.Width = new GridLength(width);
+          propertiesCol.Width = new GridLength(width);
           // Schaltfläche wechsel auf Verbergemodus für das Eigenschaftsfenster
           button.Content = constShow;
         }
@@ -369,17 +369,17 @@ namespace Zaldato.TopologyEditor.UI
         return;
       }
       // die Column des Eigenschaftsfensters bestimmen
-      ColumnDefinition dictionaryCol = grid.ColumnDefinitions[currentCol + 2];
+      ColumnDefinition propertiesCol = grid.ColumnDefinitions[currentCol + 2];
       // Dragging the splitter can hide or reveal the panel, so the button text is resynchronised
       // with the column's actual width. A width of 0 means collapsed and any positive width means
       // shown.
-      if (dictionaryCol.ActualWidth == 0 && CollapseButton.Content.ToString() == constShow)
+      if (propertiesCol.ActualWidth == 0 && CollapseButton.Content.ToString() == constShow)
       {
         // wenn das Fenster verbirgt ist
         // Content von dem Button CollapseButton in "<" umändern
         CollapseButton.Content = constCollapse;
       }
-      else if ((dictionaryCol.ActualWidth > 0) && (CollapseButton.Content.ToString() == constCollapse))
+      else if ((propertiesCol.ActualWidth > 0) && (CollapseButton.Content.ToString() == constCollapse))
       {
         // wenn das Fenster ausgebreitet ist
         // Content von dem Button CollapseButton in ">" umändern
