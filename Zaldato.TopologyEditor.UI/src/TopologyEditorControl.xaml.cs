@@ -170,17 +170,17 @@ namespace Zaldato.TopologyEditor.UI
 
     private void UserControl_Loaded(object sender, RoutedEventArgs e)
     {
-      Window w = Window.GetWindow(this);
-      if (w != null && w.InputBindings != null)
+      Window window = Window.GetWindow(this);
+      if (window != null && window.InputBindings != null)
       {
         // The control's key bindings are copied onto the hosting window so shortcuts work while
         // focus is elsewhere in the window. Each Loaded event adds them again; Unloaded removes them.
-        bindingWindow = w;
-        foreach (InputBinding b in InputBindings)
+        bindingWindow = window;
+        foreach (InputBinding binding in InputBindings)
         {
-          if (b != null)
+          if (binding != null)
           {
-            w.InputBindings.Add(b);
+            window.InputBindings.Add(binding);
           }
         }
       }
@@ -190,9 +190,9 @@ namespace Zaldato.TopologyEditor.UI
     {
       if (bindingWindow != null)
       {
-        foreach (InputBinding b in InputBindings)
+        foreach (InputBinding binding in InputBindings)
         {
-          bindingWindow.InputBindings.Remove(b);
+          bindingWindow.InputBindings.Remove(binding);
         }
         bindingWindow = null;
       }
