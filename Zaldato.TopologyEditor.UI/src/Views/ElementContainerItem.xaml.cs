@@ -181,9 +181,9 @@ namespace Zaldato.TopologyEditor.UI.Views
 
                 UIElement element = e.Source as UIElement;
 
-                System.Windows.Size ctrl = element.RenderSize;
+                System.Windows.Size size = element.RenderSize;
                 // Positions beyond the source element's size are ignored, like negative ones.
-                if(ctrl.Width < relativeItemPosition.X || element.RenderSize.Height <  relativeItemPosition.Y )
+                if(size.Width < relativeItemPosition.X || element.RenderSize.Height <  relativeItemPosition.Y )
                 {
                     return;
                 }
