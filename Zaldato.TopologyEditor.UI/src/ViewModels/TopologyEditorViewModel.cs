@@ -135,7 +135,7 @@ namespace Zaldato.TopologyEditor.UI.ViewModels
                     {
                         if (Topology.CanRemoveConnection(connection))
                         {
-                            this.Topology.RemoveConnection(elementToDelete as IConnection);
+                            this.Topology.RemoveConnection(connection);
                         }
                     }
                 }
