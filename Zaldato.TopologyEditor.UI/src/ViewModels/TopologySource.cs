@@ -236,11 +236,11 @@ namespace Zaldato.TopologyEditor.UI.ViewModels
 
                         if (conn != null)
                         {
-                            ITopologyDevice deviceForPortID = topologyEditor.GetDeviceForPortID(conn.SourcePortID);
-                            ITopologyDevice deviceForPortID2 = topologyEditor.GetDeviceForPortID(conn.DestinationPortID);
+                            ITopologyDevice sourceDevice = topologyEditor.GetDeviceForPortID(conn.SourcePortID);
+                            ITopologyDevice destinationDevice = topologyEditor.GetDeviceForPortID(conn.DestinationPortID);
                             // A connection is attached when either of its ports resolves to this
                             // device; ports that resolve to no device are ignored.
-                            if ((deviceForPortID != null && deviceForPortID.ID == device.ID) || (deviceForPortID2 != null && deviceForPortID2.ID == device.ID))
+                            if ((sourceDevice != null && sourceDevice.ID == device.ID) || (destinationDevice != null && destinationDevice.ID == device.ID))
                             {
                                 this.RemoveConnection(connection);
                             }
@@ -282,9 +282,9 @@ namespace Zaldato.TopologyEditor.UI.ViewModels
 
                     if (conn != null)
                     {
-                        ITopologyDevice deviceForPortID = topologyEditor.GetDeviceForPortID(conn.SourcePortID);
-                        ITopologyDevice deviceForPortID2 = topologyEditor.GetDeviceForPortID(conn.DestinationPortID);
-                        if ((deviceForPortID != null && deviceForPortID.ID == device.ID) || (deviceForPortID2 != null && deviceForPortID2.ID == device.ID))
+                        ITopologyDevice sourceDevice = topologyEditor.GetDeviceForPortID(conn.SourcePortID);
+                        ITopologyDevice destinationDevice = topologyEditor.GetDeviceForPortID(conn.DestinationPortID);
+                        if ((sourceDevice != null && sourceDevice.ID == device.ID) || (destinationDevice != null && destinationDevice.ID == device.ID))
                         {
                             if (!this.CanRemoveConnection(connection))
                             {
@@ -428,7 +428,7 @@ namespace Zaldato.TopologyEditor.UI.ViewModels
 
             try
             {
-                StringReader coloumnStreamReader = new StringReader(uiParameters);
+                StringReader positionsReader = new StringReader(uiParameters);
                 // DTDs are rejected and no external resources are resolved while reading the
                 // position XML.
                 XmlReaderSettings readerSettings = new XmlReaderSettings
@@ -436,12 +436,12 @@ namespace Zaldato.TopologyEditor.UI.ViewModels
                     DtdProcessing = DtdProcessing.Prohibit,
                     XmlResolver = null
                 };
-                XmlReader coloumnXmlReader = XmlReader.Create(coloumnStreamReader, readerSettings);
-                XmlSerializer coloumnSerializer = new XmlSerializer(typeof(List<UIElementPosition>));
+                XmlReader positionsXmlReader = XmlReader.Create(positionsReader, readerSettings);
+                XmlSerializer positionsSerializer = new XmlSerializer(typeof(List<UIElementPosition>));
                 // Deserialize finishes before any position is added, so malformed XML adds
                 // nothing. An empty position block, which GetUIParameters writes when there are no
                 // positions, also throws here and lands in the catch below.
-                List<UIElementPosition> uiElementPositionList = (List<UIElementPosition>)coloumnSerializer.Deserialize(coloumnXmlReader);
+                List<UIElementPosition> uiElementPositionList = (List<UIElementPosition>)positionsSerializer.Deserialize(positionsXmlReader);
 
                 if (uiElementPositionList != null && uiElementPositionList.Count > 0)
                 {
@@ -776,10 +776,10 @@ namespace Zaldato.TopologyEditor.UI.ViewModels
             // serialisiert die Koordinaten der UI-Elemente
             if (positions.Count > 0)
             {
-                XmlSerializer coloumnSerializer = new XmlSerializer(typeof(List<UIElementPosition>));
-                StringWriter coloumnWriter = new StringWriter();
-                coloumnSerializer.Serialize(coloumnWriter, positions);
-                pos = coloumnWriter.ToString();
+                XmlSerializer positionsSerializer = new XmlSerializer(typeof(List<UIElementPosition>));
+                StringWriter positionsWriter = new StringWriter();
+                positionsSerializer.Serialize(positionsWriter, positions);
+                pos = positionsWriter.ToString();
             }
 
             // holt die Parameter vom Plugin
