@@ -11,7 +11,7 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
     /// domains that also takes a typed name. Each edit is validated by the device under the
     /// property name "MrpDomainName".
     /// </summary>
-    public class MrpDomaiNameEditor : ITypeEditor
+    public class MrpDomainNameEditor : ITypeEditor
     {
         #region ITypeEditor Member
 
