@@ -31,7 +31,7 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
         string id;
         EnumMediaTypes mediaType;
         string message;
-        bool mprSupported;
+        bool mrpSupported;
         bool mrpDefaultPort;
         bool mrpPortInRing;
         string name;
@@ -141,12 +141,12 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
 
         public bool MrpSupported
         {
-            get { return mprSupported; }
+            get { return mrpSupported; }
             set 
             {
-                if (mprSupported != value)
+                if (mrpSupported != value)
                 {
-                    mprSupported = value;
+                    mrpSupported = value;
                     RaisePropertyChanged("MrpSupported");
                 }
             }
