@@ -72,9 +72,9 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
                     return ret;
                 };
 
-            // Feeds IsBrowsable directly, so, despite the name, true here shows the sync domain
+            // Feeds IsBrowsable directly, so true here shows the sync domain
             // name, and that only for a PNDevice that supports IRT.
-            Func<bool> HideSyncDomainNameProperty =
+            Func<bool> ShowSyncDomainNameProperty =
                 () =>
                 {
                     bool ret = false;
@@ -86,7 +86,7 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
                 };
             // Feeds IsBrowsable too, so the MRP domain name shows only when the device supports at
             // least one MRP role.
-            Func<bool> HideMrpDomainNameProperty =
+            Func<bool> ShowMrpDomainNameProperty =
                 () =>
                 {
                     bool ret = false;
@@ -108,10 +108,10 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
             base.SetPropertyDescription(new Zaldato.TopologyEditor.Resources.CustomProperties.PropertyDescription(item, item, item.GetType().GetProperty("ActiveIrtSyncRole")) { KeyOfDisplayName = "PNDevice_ActiveIrtSyncRole_DisplayName", KeyOfDescription = "PNDevice_ActiveIrtSyncRole_Description", IsReadOnlyPredicate = ReadOnlyForIrtDevice, EditorType = typeof(ActiveIrtSyncRoleEditor), IsBrowsable = true, PropertyOrder = i++, GetTextFunc = GetText });
             // Browsability is worked out once, here, so a later change of IRT support does not
             // show or hide this row.
-            base.SetPropertyDescription(new Zaldato.TopologyEditor.Resources.CustomProperties.PropertyDescription(item, item, item.GetType().GetProperty("SyncDomainName")) { KeyOfDisplayName = "PNDevice_SyncDomainName_DisplayName", KeyOfDescription = "PNDevice_SyncDomainName_Description", IsReadOnlyPredicate = CheckIsReadOnly2, IsBrowsable = HideSyncDomainNameProperty(), PropertyOrder = i++, GetTextFunc = GetText });
+            base.SetPropertyDescription(new Zaldato.TopologyEditor.Resources.CustomProperties.PropertyDescription(item, item, item.GetType().GetProperty("SyncDomainName")) { KeyOfDisplayName = "PNDevice_SyncDomainName_DisplayName", KeyOfDescription = "PNDevice_SyncDomainName_Description", IsReadOnlyPredicate = CheckIsReadOnly2, IsBrowsable = ShowSyncDomainNameProperty(), PropertyOrder = i++, GetTextFunc = GetText });
             // The MRP resource keys carry the PNPort prefix although they describe the device.
             base.SetPropertyDescription(new Zaldato.TopologyEditor.Resources.CustomProperties.PropertyDescription(item, item, item.GetType().GetProperty("ActiveMrpRole")) { KeyOfDisplayName = "PNPort_ActiveMrpRole_DisplayName", KeyOfDescription = "PNPort_ActiveMrpRole_Description", IsReadOnlyPredicate = CheckIsReadOnly, EditorType = typeof(ActiveMrpRoleEditor), IsBrowsable = true, PropertyOrder = i++, GetTextFunc = GetText });
-            base.SetPropertyDescription(new Zaldato.TopologyEditor.Resources.CustomProperties.PropertyDescription(item, item, item.GetType().GetProperty("MrpDomainName")) { KeyOfDisplayName = "PNPort_MrpDomainName_DisplayName", KeyOfDescription = "PNPort_MrpDomainName_Description", IsReadOnlyPredicate = () => { return false; }, IsBrowsable = HideMrpDomainNameProperty(), EditorType = typeof(MrpDomainNameEditor), PropertyOrder = i++, GetTextFunc = GetText });
+            base.SetPropertyDescription(new Zaldato.TopologyEditor.Resources.CustomProperties.PropertyDescription(item, item, item.GetType().GetProperty("MrpDomainName")) { KeyOfDisplayName = "PNPort_MrpDomainName_DisplayName", KeyOfDescription = "PNPort_MrpDomainName_Description", IsReadOnlyPredicate = () => { return false; }, IsBrowsable = ShowMrpDomainNameProperty(), EditorType = typeof(MrpDomainNameEditor), PropertyOrder = i++, GetTextFunc = GetText });
             // Ports show as an expandable row with an empty text editor, so each port's own rows
             // appear under it.
             base.SetPropertyDescription(new Zaldato.TopologyEditor.Resources.CustomProperties.PropertyDescription(item, item, item.GetType().GetProperty("PortCollection")) { KeyOfDisplayName = "PNDevice_Ports_DisplayName", KeyOfDescription = "PNDevice_Ports_Description", IsReadOnlyPredicate = CheckIsReadOnly2, IsBrowsable = true, PropertyOrder = i++, IsExpandable = true, EditorType = typeof(EmptyTextBlockEditor), GetTextFunc = GetText });
