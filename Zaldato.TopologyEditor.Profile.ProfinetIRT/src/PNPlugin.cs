@@ -71,8 +71,8 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
 			// with ==.
 			if ( this.mrpDomains.Count > 0 )
 			{
-				List<IMrpDomain> item = new List<IMrpDomain>( this.MrpDomains );
-				if ( item.Exists( x => x.Name == name ) )
+				List<IMrpDomain> domains = new List<IMrpDomain>( this.MrpDomains );
+				if ( domains.Exists( x => x.Name == name ) )
 				{
 					Msg = string.Format( "MRP domain with this name {0} already exists.", name );
 					return rc;
@@ -95,14 +95,14 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
 			Msg = String.Empty;
 			// The duplicate check runs before the ID lookup, so renaming a domain to its own
 			// current name fails with the "already exists" message.
-			List<IMrpDomain> item = new List<IMrpDomain>( this.MrpDomains );
-			if ( item.Exists( x => x.Name == name ) )
+			List<IMrpDomain> domains = new List<IMrpDomain>( this.MrpDomains );
+			if ( domains.Exists( x => x.Name == name ) )
 			{
 				Msg = string.Format( "MRP domain with this name {0} already exists.", name );
 				return rc;
 			}
 
-			IMrpDomain domain = item.Find( x => x.ID == id );
+			IMrpDomain domain = domains.Find( x => x.ID == id );
 			if ( domain != null )
 			{
 				domain.Name = name;
@@ -119,16 +119,16 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
 		{
 			bool rc = false;
 			Msg = String.Empty;
-			List<IMrpDomain> item = new List<IMrpDomain>( this.MrpDomains );
+			List<IMrpDomain> domains = new List<IMrpDomain>( this.MrpDomains );
 			// Removing the default domain leaves no default set; removing the last domain leaves
 			// the list empty.
-			if ( !item.Exists( x => x.Name == name ) )
+			if ( !domains.Exists( x => x.Name == name ) )
 			{
 				Msg = string.Format( "MRP domain with this name {0} no exists.", name );
 				return rc;
 			}
 
-			IMrpDomain domain = item.Find( x => x.Name == name );
+			IMrpDomain domain = domains.Find( x => x.Name == name );
 			if ( domain != null )
 			{
 				// The cast works because every entry is put into mrpDomains as a MrpDomain.
@@ -143,18 +143,18 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
 		{
 			bool rc = false;
 			Msg = String.Empty;
-			List<IMrpDomain> item = new List<IMrpDomain>( this.MrpDomains );
-			if ( !item.Exists( x => x.Name == name ) )
+			List<IMrpDomain> domains = new List<IMrpDomain>( this.MrpDomains );
+			if ( !domains.Exists( x => x.Name == name ) )
 			{
 				Msg = string.Format( "MRP domain with this name {0} no exists.", name );
 				return rc;
 			}
 
-			IMrpDomain domain = item.Find( x => x.Name == name );
+			IMrpDomain domain = domains.Find( x => x.Name == name );
 			if ( domain != null )
 			{
 				// All flags are cleared first so exactly one domain is marked default afterwards.
-				item.ForEach( x => x.IsDefault = false );
+				domains.ForEach( x => x.IsDefault = false );
 				domain.IsDefault = true;
 				rc = true;
 			}
