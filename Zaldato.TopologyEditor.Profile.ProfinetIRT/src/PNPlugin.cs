@@ -307,7 +307,7 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
 				{
 					// Change events are switched on for each assignment and the caller's previous
 					// setting is then restored.
-					bool rc = this.editor.DisableChangeEvent;
+					bool disableChangeEvent = this.editor.DisableChangeEvent;
 					this.editor.DisableChangeEvent = false;
 					// A device whose domain was removed with no default left to fall back on keeps
 					// its name.
@@ -317,7 +317,7 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
 					{
 						pndevice.MrpDomainName = domain.Name;
 					}
-					this.editor.DisableChangeEvent = rc;
+					this.editor.DisableChangeEvent = disableChangeEvent;
 				}
 			}
 		}
