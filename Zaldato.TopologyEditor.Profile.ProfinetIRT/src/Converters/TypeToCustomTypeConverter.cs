@@ -14,7 +14,7 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT.Converters
     /// </summary>
     public class TypeToCustomTypeConverter : ExpandableObjectConverter
     {
-        public override bool CanConvertTo(ITypeDescriptorContext context, Type sourceType)
+        public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
         {
             // Accepts every destination type; values that are not topology elements go to the base
             // converter.
