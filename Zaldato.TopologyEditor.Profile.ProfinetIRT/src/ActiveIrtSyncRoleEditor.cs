@@ -40,8 +40,7 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
                     supportedRoles = ((IPNDevice)((ProfinetDeviceWrapper)propertyItem.Instance).WrappedObject).SupportedIrtSyncRulesMask;
 
                     //Unpack all applicable values into a list of single values
-                    IEnumerable<EnumIrtSyncRoleTypes> results = SplitEnumerable.SplitUshort<EnumIrtSyncRoleTypes>(supportedRoles);
-                    availableValues = results;
+                    availableValues = SplitEnumerable.SplitUshort<EnumIrtSyncRoleTypes>(supportedRoles);
                 }
 
                 //Template for combo box values (ItemsSource)

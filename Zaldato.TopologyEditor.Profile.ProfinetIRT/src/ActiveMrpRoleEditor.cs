@@ -40,8 +40,7 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
                     supportedRolesMask = ((IPNDevice)((ProfinetDeviceWrapper)propertyItem.Instance).WrappedObject).SupportedMrpRolesMask;
 
                     //Unpack all applicable values into a list of single values
-                    IEnumerable<EnumMrpRoleTypes> results = SplitEnumerable.SplitUshort<EnumMrpRoleTypes>(supportedRolesMask);
-                    availableValues = results;
+                    availableValues = SplitEnumerable.SplitUshort<EnumMrpRoleTypes>(supportedRolesMask);
                 }
 
                 //Template for combo box values (ItemsSource)
