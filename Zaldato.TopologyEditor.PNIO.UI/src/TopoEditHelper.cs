@@ -5,11 +5,10 @@ namespace Zaldato.TopologyEditor.PNIO.UI
 {
     public class TopoEditHelper
     {
-        public static T ConverEnum<T>(object o)
+        public static T ConvertEnum<T>(object o)
         {
             // Throws if o is null or its text names no member of T.
-            T type = (T)Enum.Parse(typeof(T), o.ToString());
-            return type;
+            return (T)Enum.Parse(typeof(T), o.ToString());
         }
     }
 }

@@ -198,7 +198,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                         // numeric values. The two must keep the same member values in the same
                         // order.
                         var enumCableLength =
-                            TopoEditHelper.ConverEnum<Zaldato.TopologyEditor.Profile.ProfinetIRT.Interface.EnumConnectionDelayLength>(value);
+                            TopoEditHelper.ConvertEnum<Zaldato.TopologyEditor.Profile.ProfinetIRT.Interface.EnumConnectionDelayLength>(value);
                         var length =
                             (PNIOControllerInterfaceLib.EnumConnectionDelayLength) enumCableLength;
                         var result = dtmTopologyEditorCtrl.SetConnectionDelayLengthValue(refConnectionID, length);
@@ -323,7 +323,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                 // Uses the same numeric enum conversion as the cable length. The editor and
                 // controller sync-role enums must match value for value.
                 case "ActiveIrtSyncRole":
-                    var role = TopoEditHelper.ConverEnum<Zaldato.TopologyEditor.Profile.ProfinetIRT.Interface.EnumIrtSyncRoleTypes>(value);
+                    var role = TopoEditHelper.ConvertEnum<Zaldato.TopologyEditor.Profile.ProfinetIRT.Interface.EnumIrtSyncRoleTypes>(value);
                     var irtError =
                         (PNIOControllerInterfaceLib.EnumIrtSyncRoleTypes) role;
                     var irtResult = dtmTopologyEditorCtrl.SetActiveIrtSyncRole(refDeviceID, irtError);
@@ -346,7 +346,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                     return setSyncDomainNameResult;
                 case "ActiveMrpRole":
 
-                    var mrprole = TopoEditHelper.ConverEnum<Zaldato.TopologyEditor.Profile.ProfinetIRT.Interface.EnumMrpRoleTypes>(value);
+                    var mrprole = TopoEditHelper.ConvertEnum<Zaldato.TopologyEditor.Profile.ProfinetIRT.Interface.EnumMrpRoleTypes>(value);
                     var mrperrorRole =
                         (PNIOControllerInterfaceLib.EnumMrpRoleTypes) mrprole;
                     var mrpResult = dtmTopologyEditorCtrl.SetActiveMrpRole(refDeviceID, mrperrorRole);

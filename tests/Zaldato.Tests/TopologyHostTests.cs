@@ -71,9 +71,9 @@ namespace Zaldato.Tests
             foreach (string partner in partners)
             {
                 string[] names = partner.Split('=');
-                TProfile edited = TopoEditHelper.ConverEnum<TProfile>(names[0]);
+                TProfile edited = TopoEditHelper.ConvertEnum<TProfile>(names[0]);
                 Assert.Equal(names[1], Enum.ToObject(typeof(TController), edited).ToString());
-                TController reported = TopoEditHelper.ConverEnum<TController>(names[1]);
+                TController reported = TopoEditHelper.ConvertEnum<TController>(names[1]);
                 Assert.Equal(names[0], Enum.ToObject(typeof(TProfile), reported).ToString());
             }
         }
