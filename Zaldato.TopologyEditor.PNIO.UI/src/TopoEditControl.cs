@@ -94,7 +94,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
         /// <returns></returns>
         bool Fdt100Lib.IDtmActiveXControl.Init(string invokeId, string functionCall, Fdt100Lib.IDtm dtm)
         {
-            bool b = false;
+            bool linked = false;
             this.invokeId = invokeId;
             this.functionCall = functionCall;
             this.dtm = dtm;
@@ -124,7 +124,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
             // IDtmTopologyEditorCtrl; otherwise the editor stays unlinked and Init returns false.
             if (obj is PNIOControllerInterfaceLib.IDtmTopologyEditorCtrl)
             {
-                b = true;
+                linked = true;
                 // The wrapper gets the controller before it is registered as the controller's
                 // connector, so callbacks through the connector find it already linked.
                 this.topoEditWrapper.Init(obj as PNIOControllerInterfaceLib.IDtmTopologyEditorCtrl, this);
@@ -139,7 +139,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
             int lcID = dtmBaseAdmin.GetLCID();
             topoEditWrapper.SetLanguage(lcID);
 
-            return b;
+            return linked;
         }
 
         /// <summary>
