@@ -296,9 +296,9 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                     // The value must already be a string. Any other type throws
                     // InvalidCastException to the caller, because this method has no try block.
                     var temp = (string) value;
-                    var namOfStationResult =
+                    var nameOfStationResult =
                         dtmTopologyEditorCtrl.SetNameOfStation(refDeviceID, temp);
-                    if (namOfStationResult)
+                    if (nameOfStationResult)
                     {
                         dtmBaseFunction.Commit();
                     }
@@ -307,7 +307,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                         errorMessage = "Domain name contains invalid characters!";
                     }
 
-                    return namOfStationResult;
+                    return nameOfStationResult;
                 case "Name":
                     var name = (string) value;
                     var setNameResult = dtmTopologyEditorCtrl.SetSymbolicName(refDeviceID, name);
@@ -458,14 +458,14 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                     return disablePortResult;
                 case "MrpPortInRing":
                     var mrpInRing = bool.Parse(value.ToString());
-                    var mrpInRingResault = dtmTopologyEditorCtrl.SetMrpPortInRing(refDeviceID, refPortID, mrpInRing);
-                    if (mrpInRingResault)
+                    var mrpInRingResult = dtmTopologyEditorCtrl.SetMrpPortInRing(refDeviceID, refPortID, mrpInRing);
+                    if (mrpInRingResult)
                         dtmBaseFunction.Commit();
                     else
                     {
                         errorMessage = "Unknown error!";
                     }
-                    return mrpInRingResault;
+                    return mrpInRingResult;
                 case "PortMonitoring":
                     var monitoring = bool.Parse(value.ToString());
                     var monitoringResult = dtmTopologyEditorCtrl.SetPortMonitoring(refDeviceID, refPortID, monitoring);
@@ -659,29 +659,29 @@ namespace Zaldato.TopologyEditor.PNIO.UI
             var result = dtmTopologyEditorCtrl.MessageBoxShow(messageBoxText, caption, ifdtmMessageBox, ifdtmMessageBoxDefault,
                 ifdtmMessageBoxImage);
 
-            var mesageBoxResult = EnumMessageBoxResult.None;
+            var messageBoxResult = EnumMessageBoxResult.None;
 
             // Any result not listed here maps to None.
             switch (result)
             {
                 case ENUM_MSG_RESULT.FDT_MB_RES_OK:
-                    mesageBoxResult = EnumMessageBoxResult.OK;
+                    messageBoxResult = EnumMessageBoxResult.OK;
                     break;
                 case ENUM_MSG_RESULT.FDT_MB_RES_YES:
-                    mesageBoxResult = EnumMessageBoxResult.Yes;
+                    messageBoxResult = EnumMessageBoxResult.Yes;
                     break;
                 case ENUM_MSG_RESULT.FDT_MB_RES_NO:
-                    mesageBoxResult = EnumMessageBoxResult.No;
+                    messageBoxResult = EnumMessageBoxResult.No;
                     break;
                 case ENUM_MSG_RESULT.FDT_MB_RES_CANCEL:
-                    mesageBoxResult = EnumMessageBoxResult.Cancel;
+                    messageBoxResult = EnumMessageBoxResult.Cancel;
                     break;
                 case ENUM_MSG_RESULT.FDT_MB_RES_NOBUTTON:
-                    mesageBoxResult = EnumMessageBoxResult.None;
+                    messageBoxResult = EnumMessageBoxResult.None;
                     break;
             }
 
-            return mesageBoxResult;
+            return messageBoxResult;
         }
 
         public void OpenDTMConfiguration(string deviceID)
