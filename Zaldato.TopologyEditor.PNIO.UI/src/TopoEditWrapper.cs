@@ -206,10 +206,10 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                         {
                             // The controller derives the delay time from the chosen cable length,
                             // so the time is read back to keep the editor's time field in step.
-                            var getEnum = PNIOControllerInterfaceLib.EnumConnectionDelayLength.eCableLengthUndefined;
+                            var delayLength = PNIOControllerInterfaceLib.EnumConnectionDelayLength.eCableLengthUndefined;
                             uint delayTime = 0;
                             PNIOControllerInterfaceLib.EnumConnectionDelayLength[] possValues;
-                            dtmTopologyEditorCtrl.GetConnectionInfo(refConnectionID, out possValues, out getEnum,
+                            dtmTopologyEditorCtrl.GetConnectionInfo(refConnectionID, out possValues, out delayLength,
                                 out delayTime);
                             var connection = topologyEditorDataManager.GetConnectionByID(refConnectionID);
                             var pnConnection = connection as IPNConnection;
@@ -244,8 +244,8 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                         // 2. A negative value overflows, and the catch below turns that into
                         // false.
                         var time = Convert.ToUInt32(dblTime);
-                        var result2 = dtmTopologyEditorCtrl.SetConnectionDelayTime(refConnectionID, time);
-                        if (result2)
+                        var delayTimeResult = dtmTopologyEditorCtrl.SetConnectionDelayTime(refConnectionID, time);
+                        if (delayTimeResult)
                         {
                             var connection = topologyEditorDataManager.GetConnectionByID(refConnectionID);
                             var pnConnection = connection as IPNConnection;
@@ -264,7 +264,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                             errorMessage = "Unknown error!";
                         }
 
-                        return result2;
+                        return delayTimeResult;
                 }
             }
             catch (Exception)
@@ -295,9 +295,9 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                 case "NameOfStation":
                     // The value must already be a string. Any other type throws
                     // InvalidCastException to the caller, because this method has no try block.
-                    var temp = (string) value;
+                    var nameOfStation = (string) value;
                     var nameOfStationResult =
-                        dtmTopologyEditorCtrl.SetNameOfStation(refDeviceID, temp);
+                        dtmTopologyEditorCtrl.SetNameOfStation(refDeviceID, nameOfStation);
                     if (nameOfStationResult)
                     {
                         dtmBaseFunction.Commit();
@@ -324,9 +324,9 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                 // controller sync-role enums must match value for value.
                 case "ActiveIrtSyncRole":
                     var role = TopoEditHelper.ConvertEnum<Zaldato.TopologyEditor.Profile.ProfinetIRT.Interface.EnumIrtSyncRoleTypes>(value);
-                    var irtError =
+                    var controllerIrtRole =
                         (PNIOControllerInterfaceLib.EnumIrtSyncRoleTypes) role;
-                    var irtResult = dtmTopologyEditorCtrl.SetActiveIrtSyncRole(refDeviceID, irtError);
+                    var irtResult = dtmTopologyEditorCtrl.SetActiveIrtSyncRole(refDeviceID, controllerIrtRole);
                     if (irtResult)
                         dtmBaseFunction.Commit();
                     else
@@ -347,9 +347,9 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                 case "ActiveMrpRole":
 
                     var mrprole = TopoEditHelper.ConvertEnum<Zaldato.TopologyEditor.Profile.ProfinetIRT.Interface.EnumMrpRoleTypes>(value);
-                    var mrperrorRole =
+                    var controllerMrpRole =
                         (PNIOControllerInterfaceLib.EnumMrpRoleTypes) mrprole;
-                    var mrpResult = dtmTopologyEditorCtrl.SetActiveMrpRole(refDeviceID, mrperrorRole);
+                    var mrpResult = dtmTopologyEditorCtrl.SetActiveMrpRole(refDeviceID, controllerMrpRole);
                     if (mrpResult)
                         dtmBaseFunction.Commit();
                     else
@@ -362,8 +362,8 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                     // clears the ring flag on the device's default ring ports.
                     var useMrpRing = false;
 
-                    if ((mrperrorRole == PNIOControllerInterfaceLib.EnumMrpRoleTypes.eMrpClient) ||
-                        (mrperrorRole == PNIOControllerInterfaceLib.EnumMrpRoleTypes.eMrpManager))
+                    if ((controllerMrpRole == PNIOControllerInterfaceLib.EnumMrpRoleTypes.eMrpClient) ||
+                        (controllerMrpRole == PNIOControllerInterfaceLib.EnumMrpRoleTypes.eMrpManager))
                     {
                         useMrpRing = true;
                     }
@@ -717,9 +717,9 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                 sourcePortRefID, destinationDeviceRefID, destinationPortRefID);
 
             PNIOControllerInterfaceLib.EnumConnectionDelayLength[] possValues;
-            PNIOControllerInterfaceLib.EnumConnectionDelayLength getEnum;
+            PNIOControllerInterfaceLib.EnumConnectionDelayLength delayLength;
             uint delayTime = 0;
-            dtmTopologyEditorCtrl.GetConnectionInfo(connectionId, out possValues, out getEnum,
+            dtmTopologyEditorCtrl.GetConnectionInfo(connectionId, out possValues, out delayLength,
                 out delayTime);
             // The initial values are written with events off, so filling in a new cable does not
             // echo back to the controller as edits.
@@ -730,7 +730,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
             // Uses the same numeric enum conversion as in ChangedConnectionParameter. The time
             // gets the same divide by 1000, so 2500 shows as 2.5.
             pnConnection.ConnectionDelayLengthValue =
-                (Zaldato.TopologyEditor.Profile.ProfinetIRT.Interface.EnumConnectionDelayLength) getEnum;
+                (Zaldato.TopologyEditor.Profile.ProfinetIRT.Interface.EnumConnectionDelayLength) delayLength;
             pnConnection.ConnectionDelayTimeValue = Convert.ToDouble(delayTime)/1000.0;
             topologyEditorManager.DisableChangeEvent(false);
         }
@@ -798,7 +798,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
 
                 foreach (var portId in listOfPortId)
                 {
-                    var mrpDefaultPort = string.Empty;
+                    var portName = string.Empty;
                     var mrpSupport = false;
                     var MrpPortInRing = false;
                     var mrpDefault = false;
@@ -808,7 +808,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                     var portDescription = string.Empty;
                     var portMonitoring = false;
 
-                    dtmTopologyEditorCtrl.GetPortInfo(deviceId, portId, out mrpDefaultPort, out mrpSupport,
+                    dtmTopologyEditorCtrl.GetPortInfo(deviceId, portId, out portName, out mrpSupport,
                         out MrpPortInRing, out portDescription, out mrpDefault, out mediaType, out disablePort,
                         out disablePortSupported, out portMonitoring);
 
@@ -818,7 +818,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                     // The first text out value of GetPortInfo is used as the port name. The
                     // description from the controller is not used, and the model description is
                     // left empty.
-                    port.Name = mrpDefaultPort;
+                    port.Name = portName;
                     port.Description = string.Empty;
 
                     var pnPort = port as IPNPort;
@@ -965,7 +965,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
             topologyEditorManager.DisableChangeEvent(true);
 
             var device = topologyEditorDataManager.GetDeviceByID(deviceId);
-            var mrpDefaultPort = string.Empty;
+            var portName = string.Empty;
             var mrpSupport = false;
             var MrpPortInRing = false;
             var mrpDefault = false;
@@ -975,13 +975,13 @@ namespace Zaldato.TopologyEditor.PNIO.UI
             var portDescription = string.Empty;
             var portMonitoring = false;
 
-            dtmTopologyEditorCtrl.GetPortInfo(deviceId, portId, out mrpDefaultPort, out mrpSupport,
+            dtmTopologyEditorCtrl.GetPortInfo(deviceId, portId, out portName, out mrpSupport,
                 out MrpPortInRing, out portDescription, out mrpDefault, out mediaType, out disablePort,
                 out disablePortSupported, out portMonitoring);
 
             var port = topologyEditorDataManager.CreatePort(portId, deviceId);
 
-            port.Name = mrpDefaultPort;
+            port.Name = portName;
             port.Description = string.Empty;
 
             var pnPort = port as IPNPort;
@@ -1027,7 +1027,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
             {
                 topologyEditorManager.DisableChangeEvent(true);
 
-                var mrpDefaultPort = string.Empty;
+                var portName = string.Empty;
                 var mrpSupported = false;
                 var MrpPortInRing = false;
                 var description = string.Empty;
@@ -1037,7 +1037,7 @@ namespace Zaldato.TopologyEditor.PNIO.UI
                 var disablePortSupported = false;
                 var portMonitoring = false;
 
-                dtmTopologyEditorCtrl.GetPortInfo(refDeviceID, portId, out mrpDefaultPort, out mrpSupported,
+                dtmTopologyEditorCtrl.GetPortInfo(refDeviceID, portId, out portName, out mrpSupported,
                     out MrpPortInRing, out description, out mrpDefault, out mediaType, out disablePort,
                     out disablePortSupported, out portMonitoring);
 
