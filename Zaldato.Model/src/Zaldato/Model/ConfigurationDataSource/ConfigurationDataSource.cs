@@ -117,7 +117,7 @@ namespace Zaldato.Model.ConfigurationDataSource
                         dtmSystemTag.systemTag)
                     .ToList();
             }
-            catch (Exception excep)
+            catch (Exception)
             {
                 // Return empty list if an exception occurs.
             }
