@@ -108,10 +108,10 @@ namespace Zaldato.Model.ConfigurationDataSource
 
                 XmlReader reader = XmlReader.Create(new StringReader(fdtNodes), settings);
                 var fdt = (FDT)serializer.Deserialize(reader);
-                system_tag_list = fdt.Items.Select(dtmChildListIndex => new
+                system_tag_list = fdt.Items.Select(dtmChildList => new
                 {
-                    dtmChildListIndex,
-                    dtmSystemTagList = dtmChildListIndex.DtmSystemTagList
+                    dtmChildList,
+                    dtmSystemTagList = dtmChildList.DtmSystemTagList
                 })
                     .SelectMany(a => a.dtmSystemTagList, (a, dtmSystemTag) =>
                         dtmSystemTag.systemTag)
@@ -168,8 +168,8 @@ namespace Zaldato.Model.ConfigurationDataSource
         private bool IsPdiFragment(string fragment)
         {
             XDocument doc = XDocument.Parse(fragment);
-            XNamespace w1 = doc.Root.Name.Namespace;
-            var pdiFragments = doc.Descendants(w1 + "PDIFragment");
+            XNamespace rootNamespace = doc.Root.Name.Namespace;
+            var pdiFragments = doc.Descendants(rootNamespace + "PDIFragment");
             if (pdiFragments.Count() == 0)
             {
                 return false;
@@ -489,14 +489,14 @@ namespace Zaldato.Model.ConfigurationDataSource
 
                     if (0 != pceltFetched)
                     {
-                        var cbName = arr[0].pwcsName;
+                        var streamName = arr[0].pwcsName;
                         string value = string.Empty;
-                        simpleStorageChildDevices.LoadDeCompressedStream(cbName, ref value);
+                        simpleStorageChildDevices.LoadDeCompressedStream(streamName, ref value);
                         if (0 < value.Count())
                         {
                             var childDeviceProxy = new ChildDeviceProxy();
                             childDeviceProxy.PdiFragment = value;
-                            this.TransientData.ChildDtmProxies.Add(SimpleStorage.Base64urlToUuid(cbName), childDeviceProxy);
+                            this.TransientData.ChildDtmProxies.Add(SimpleStorage.Base64urlToUuid(streamName), childDeviceProxy);
                         }
                     }
 
@@ -589,8 +589,8 @@ namespace Zaldato.Model.ConfigurationDataSource
             DataModel emptydataModel = new DataModel();
             emptydataModel.LoadProcessData(emptyPDI);
 
-            Zaldato.XML.ProcessData.ProcessData tmpProcessData = emptydataModel.ProcessDataInstance;
-            if (null == tmpProcessData)
+            Zaldato.XML.ProcessData.ProcessData emptyProcessData = emptydataModel.ProcessDataInstance;
+            if (null == emptyProcessData)
                 throw new MemberAccessException("Not possible to read the PDI XML and to access the process data object");
 
             
@@ -609,7 +609,7 @@ namespace Zaldato.Model.ConfigurationDataSource
                 SimpleStorage simpleStorageChildDevices = new SimpleStorage(simpleStoragePdiRoot.OpenStorage("childDevices",true));
 
                 //create list of children to delete if they are missing in the DTM      
-                var tmpDextetedAdaptersList = new List<string>();
+                var deletedAdaptersList = new List<string>();
 
                 for (int index = 0; index < this.PersistentData.ChildDtmProxies.Count; index++)
                 {
@@ -617,11 +617,11 @@ namespace Zaldato.Model.ConfigurationDataSource
                         .ElementAt(index).Key;
                     
                     //check if child is still existing
-                    var wasAdapter = tmpProcessData.Adapter
+                    var wasAdapter = emptyProcessData.Adapter
                         .Where(adapter => adapter.systemTag == systemTag)
                         .FirstOrDefault();
 
-                    var wasSlave = tmpProcessData.Controller
+                    var wasSlave = emptyProcessData.Controller
                         .SelectMany(controller => controller.Channel)
                             .SelectMany(channel => channel.Device)
                         .Where(device => device.systemTag == systemTag)
@@ -631,18 +631,18 @@ namespace Zaldato.Model.ConfigurationDataSource
                     if (null != wasAdapter || null != wasSlave)
                     {
                         //store the child now
-                        var childFragment = (SimpleStorage.UuidToBase64url(this.PersistentData.ChildDtmProxies.ElementAt(index).Key));
-                        simpleStorageChildDevices.StoreCompressedStream(childFragment,PersistentData.ChildDtmProxies.ElementAt(index).Value.PdiFragment);
+                        var childStreamName = (SimpleStorage.UuidToBase64url(this.PersistentData.ChildDtmProxies.ElementAt(index).Key));
+                        simpleStorageChildDevices.StoreCompressedStream(childStreamName,PersistentData.ChildDtmProxies.ElementAt(index).Value.PdiFragment);
                     }
                     else
                     {
-                        tmpDextetedAdaptersList.Add(systemTag);
+                        deletedAdaptersList.Add(systemTag);
                     }
                 }
 
                 //remove the nonexisting adapters from the childdevice proxies.
 
-                foreach(string systemTag in tmpDextetedAdaptersList)
+                foreach(string systemTag in deletedAdaptersList)
                 {
                     PersistentData.ChildDtmProxies.Remove(systemTag);
                 }
