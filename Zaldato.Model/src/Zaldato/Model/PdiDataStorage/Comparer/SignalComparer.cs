@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Zaldato.XML.ProcessData;
+using Zaldato.Model.PdiDataStorage.Constants;
 
 namespace Zaldato.Model.PdiDataStorage.Comparer
 {
@@ -14,8 +15,8 @@ namespace Zaldato.Model.PdiDataStorage.Comparer
         public bool Equals(Signal left, Signal right)
         {
             //key for equality is systemTag!!
-            Zaldato.XML.ProcessData.Property propL = left.Property.Where(prop => prop.id == 6100u).FirstOrDefault();
-            Zaldato.XML.ProcessData.Property propR = right.Property.Where(prop => prop.id == 6100u).FirstOrDefault();
+            Zaldato.XML.ProcessData.Property propL = left.Property.Where(prop => prop.id == (uint)PropertyId.pdiReferenceId).FirstOrDefault();
+            Zaldato.XML.ProcessData.Property propR = right.Property.Where(prop => prop.id == (uint)PropertyId.pdiReferenceId).FirstOrDefault();
             // Two signals both lacking property 6100 are compared as signals (by systemTag), as GetHashCode hashes them.
             if(null == propR && null == propL)
                 return left.Equals(right);
@@ -35,10 +36,10 @@ namespace Zaldato.Model.PdiDataStorage.Comparer
         {
             // Must hash the same field Equals compares, or equal signals land in different
             // buckets.
-            if(null != signal.Property.Where(prop => prop.id == 6100u).FirstOrDefault())
+            if(null != signal.Property.Where(prop => prop.id == (uint)PropertyId.pdiReferenceId).FirstOrDefault())
             {
                 // must be equal!!
-                return signal.Property.Where(prop => prop.id == 6100u).FirstOrDefault().value.GetHashCode();
+                return signal.Property.Where(prop => prop.id == (uint)PropertyId.pdiReferenceId).FirstOrDefault().value.GetHashCode();
             }
             // if there is no system tag property, do a normal compare.
             return signal.GetHashCode();

@@ -40,7 +40,7 @@ namespace Zaldato.Model.PdiDataStorage.ProcessDataMethodExtension
             uint deltaOutSize = 0;
             int startOffset = 0;
             // Without property 6103 no access path is written; only the size delta is taken.
-            if (SimpleStorage.GetPropertyValue(origSignal.Property, 6103, out startOffset))
+            if (SimpleStorage.GetPropertyValue(origSignal.Property, (uint)PropertyId.signalBitOffset, out startOffset))
             {
                 uint accessPathByte = 0;
                 uint accessPathBit = 0;
