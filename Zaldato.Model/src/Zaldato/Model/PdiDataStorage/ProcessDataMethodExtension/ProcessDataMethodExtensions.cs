@@ -241,26 +241,26 @@ namespace Zaldato.Model.PdiDataStorage.ProcessDataMethodExtension
         }
 
         /// <summary>
-        /// adds new signla to orignModule if not exist
+        /// adds new signla to origModule if not exist
         /// </summary>
-        /// <param name="orignModule"></param>
+        /// <param name="origModule"></param>
         /// <param name="newSignals"></param>
-        private static void AddNewSignals(this Module orignModule, Signal[] newSignals)
+        private static void AddNewSignals(this Module origModule, Signal[] newSignals)
         {
             // Appends the fragment signals that SignalComparer finds missing, keeping existing
             // signals in their current order.
-            IEnumerable<Signal> signalToAdd = newSignals.Except(orignModule.Signal, new SignalComparer());
+            IEnumerable<Signal> signalToAdd = newSignals.Except(origModule.Signal, new SignalComparer());
 
             if (signalToAdd.Count() != 0)
             {
-                List<Signal> existingSignals = orignModule.Signal.ToList();
+                List<Signal> existingSignals = origModule.Signal.ToList();
 
                 foreach (Signal signalNew in signalToAdd)
                 {
                     existingSignals.Add(signalNew);
                 }
 
-                orignModule.Signal = existingSignals.ToArray();
+                origModule.Signal = existingSignals.ToArray();
             }
         }
 
@@ -268,20 +268,20 @@ namespace Zaldato.Model.PdiDataStorage.ProcessDataMethodExtension
         /// if not used in new Signal remove it from orgModul
         /// </summary>
         /// <param name="origModule"></param>
-        /// <param name="unusedSignals"></param>
-        private static void RemoveUnusedSignals(this Module origModule, Signal[] unusedSignals)
+        /// <param name="newSignals"></param>
+        private static void RemoveUnusedSignals(this Module origModule, Signal[] newSignals)
         {
             // Keeps only signals that SignalComparer also finds in the fragment; the rest are
             // removed.
-            IEnumerable<Signal> signalToRemove = origModule.Signal.Except(unusedSignals, new SignalComparer());
+            IEnumerable<Signal> signalToRemove = origModule.Signal.Except(newSignals, new SignalComparer());
 
             if (signalToRemove.Count() != 0)
             {
                 List<Signal> existingSignals = origModule.Signal.ToList();
 
-                foreach (Signal signalNew in signalToRemove)
+                foreach (Signal unusedSignal in signalToRemove)
                 {
-                    existingSignals.Remove(signalNew);
+                    existingSignals.Remove(unusedSignal);
                 }
 
                 origModule.Signal = existingSignals.ToArray();
