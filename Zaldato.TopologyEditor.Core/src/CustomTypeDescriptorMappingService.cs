@@ -11,7 +11,7 @@ namespace Zaldato.TopologyEditor.Core
     public class CustomTypeDescriptorMappingService : ICustomTypeDescriptorMappingService
     {
         private IDictionary<Type, Type> customTypeDescriptorDict = new Dictionary<Type, Type>();
-        public void RegisterCustomTyperDescriptor(Type targetType, Type wrapperClassType)
+        public void RegisterCustomTypeDescriptor(Type targetType, Type wrapperClassType)
         {
             // First registration wins: a later call for the same target type is ignored rather
             // than replacing the wrapper.
@@ -21,7 +21,7 @@ namespace Zaldato.TopologyEditor.Core
             }         
         }
 
-        public Type GetCustomTyperDescriptor(Type targetType)
+        public Type GetCustomTypeDescriptor(Type targetType)
         {
             Type descriptorType = null;
             // Returns null when no wrapper is registered for the type.
@@ -29,7 +29,7 @@ namespace Zaldato.TopologyEditor.Core
             return descriptorType;
         }
 
-        public void ClearCustomTyperDescriptor()
+        public void ClearCustomTypeDescriptor()
         {
             customTypeDescriptorDict.Clear();
         }

@@ -7,10 +7,10 @@ namespace Zaldato.TopologyEditor.Interface
 	/// </summary>
 	public interface ICustomTypeDescriptorMappingService
 	{
-		void RegisterCustomTyperDescriptor(Type targetType, Type wrapperClassType);
+		void RegisterCustomTypeDescriptor(Type targetType, Type wrapperClassType);
 
-		Type GetCustomTyperDescriptor(Type targetType);
+		Type GetCustomTypeDescriptor(Type targetType);
 
-		void ClearCustomTyperDescriptor();
+		void ClearCustomTypeDescriptor();
 	}
 }

@@ -24,10 +24,10 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT
 			this.mrpDomains = new ObservableCollection<MrpDomain>();
 
 			CustomTypeDescriptorMappingService service = CustomTypeDescriptorMappingServiceSingleton.Service;
-			service.ClearCustomTyperDescriptor();
-			service.RegisterCustomTyperDescriptor( typeof( PNDevice ), typeof( ProfinetDeviceWrapper ) );
-			service.RegisterCustomTyperDescriptor( typeof( PNPort ), typeof( ProfinetPortWrapper ) );
-			service.RegisterCustomTyperDescriptor( typeof( PNConnection ), typeof( ProfinetConnectionWrapper ) );
+			service.ClearCustomTypeDescriptor();
+			service.RegisterCustomTypeDescriptor( typeof( PNDevice ), typeof( ProfinetDeviceWrapper ) );
+			service.RegisterCustomTypeDescriptor( typeof( PNPort ), typeof( ProfinetPortWrapper ) );
+			service.RegisterCustomTypeDescriptor( typeof( PNConnection ), typeof( ProfinetConnectionWrapper ) );
 
 			string msg = String.Empty;
 			// Every new plugin starts with one default domain, so MrpDomains is never empty after

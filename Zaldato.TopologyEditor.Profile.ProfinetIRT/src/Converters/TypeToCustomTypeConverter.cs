@@ -42,7 +42,7 @@ namespace Zaldato.TopologyEditor.Profile.ProfinetIRT.Converters
                     // At this point element is never null, so the value's runtime type is always
                     // used.
                     Type valueType = element != null ? element.GetType() : value.GetType();
-                    Type customPropType = service.GetCustomTyperDescriptor(valueType);
+                    Type customPropType = service.GetCustomTypeDescriptor(valueType);
 
                     if (customPropType != null)
                     {

@@ -20,7 +20,7 @@ namespace Zaldato.TopologyEditor.UI.ValueConverter
             {
                 return null;
             }
-            Type wrapperType = CustomTypeDescriptorMappingServiceSingleton.Service.GetCustomTyperDescriptor(element.Content.GetType());
+            Type wrapperType = CustomTypeDescriptorMappingServiceSingleton.Service.GetCustomTypeDescriptor(element.Content.GetType());
             return wrapperType != null ? Activator.CreateInstance(wrapperType, element.Content) : element.Content;
         }
 
