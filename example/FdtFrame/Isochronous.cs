@@ -5,7 +5,7 @@ using Zaldato.PNIOIsoModuleConfigControl;
 namespace FdtFrame
 {
     /// <summary>
-    /// Plays the frame for the isochronous-module configuration (002): the DTM holds the process data file named
+    /// Plays the frame for the isochronous-module configuration: the DTM holds the process data file named
     /// on the command line as its working process data; on close the frame commits the edits into the DTM.
     /// </summary>
     static class Isochronous

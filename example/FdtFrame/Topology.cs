@@ -9,7 +9,7 @@ using PNIOControllerInterfaceLib;
 namespace FdtFrame
 {
     /// <summary>
-    /// Plays the frame for the topology editor (009): the DTM hands out the PNIO controller, which holds a small
+    /// Plays the frame for the topology editor: the DTM hands out the PNIO controller, which holds a small
     /// topology (the controller and two devices, two ports each, one cable) and can create devices of one type, which the
     /// frame's catalog list beside the editor offers to drag onto it. The help file is the optional argument after "topology".
     /// </summary>
@@ -32,7 +32,7 @@ namespace FdtFrame
             dtm.CommonData[PnioController.InterfaceId] = controller;
 
             TopoEditControl control = new TopoEditControl();
-            // The control implements 002's DTMBaseLib.IDTMBaseActiveX, compiled into its own assembly (TypeIdentifier),
+            // The control implements Zaldato.PNIOIsoModuleConfigControl's DTMBaseLib.IDTMBaseActiveX, compiled into its own assembly (TypeIdentifier),
             // which the compiler cannot match here, so it is converted through object.
             Fdt100Lib.IDtmActiveXControl activeX = (Fdt100Lib.IDtmActiveXControl)(object)control;
             if (!activeX.Init("1", "topology", dtm))

@@ -1,5 +1,5 @@
 // Stand-in for a DTM of the frame, the part the configuration data source calls on the master DTM:
-// IProcessDataInfo (held in 012's interop file) exports the process data the DTM holds.
+// IProcessDataInfo (held in Zaldato.Model's interop file) exports the process data the DTM holds.
 namespace Host
 {
     public partial class Dtm : ProcessDataLib.IProcessDataInfo

@@ -1,5 +1,5 @@
 // Stand-in for the common data a DTM of the FDT frame hands out for DtmBaseLib.IPDIDataAdmin, as the signal
-// configuration control (004) uses it: named properties kept in memory (e.g. "SignalTransformingRules"), and a
+// configuration control uses it: named properties kept in memory (e.g. "SignalTransformingRules"), and a
 // connection point container whose one connection point advises IEventData sinks.
 using System;
 using System.Collections.Generic;

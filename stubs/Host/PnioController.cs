@@ -1,5 +1,5 @@
 // Stand-in for the PNIO controller DTM of the FDT frame (the host, which is not part of this project), as the
-// topology editor control (009) sees it through IDtmTopologyEditorCtrl: it keeps its devices, their ports and the
+// topology editor control sees it through IDtmTopologyEditorCtrl: it keeps its devices, their ports and the
 // cables in memory, decides what the editor asks to create, remove or change, and calls the editor's connector back
 // as a controller does: the whole topology when the connector is set, and each change the controller makes itself
 // (a created device or cable, a device or port the frame adds, changes or deletes). It creates devices of the types

@@ -1,6 +1,6 @@
 // Stand-in for the DTM base interop library under the spelling DTMBaseLib: the interfaces that no file of the
-// parts holds under this spelling (002 holds IDTMBaseActiveX, IActiveXDataAdmin, IEventData, IPDIDataAdmin and
-// the enums). GetOnlineStatus answers the number of DTMBaseLib.E_ONLINE_STATUS, which lives in 002's file.
+// parts holds under this spelling (Zaldato.PNIOIsoModuleConfigControl holds IDTMBaseActiveX, IActiveXDataAdmin, IEventData, IPDIDataAdmin and
+// the enums). GetOnlineStatus answers the number of DTMBaseLib.E_ONLINE_STATUS, which lives in Zaldato.PNIOIsoModuleConfigControl's file.
 using System;
 using System.Runtime.InteropServices;
 

@@ -1,6 +1,6 @@
 // Stand-in for the DTM base interop library under the spelling DtmBaseLib: the types that no file of the parts
-// holds under this spelling (004 holds IDTMBaseActiveX, IDTMBaseAdmin, IPDIDataAdmin and userLevel). The GUIDs
-// of IActiveXDataAdmin and IEventData are those of the same interfaces in 002's DTMBaseLib files; the connection
+// holds under this spelling (Zaldato.SignalConfigurationsControl holds IDTMBaseActiveX, IDTMBaseAdmin, IPDIDataAdmin and userLevel). The GUIDs
+// of IActiveXDataAdmin and IEventData are those of the same interfaces in Zaldato.PNIOIsoModuleConfigControl's DTMBaseLib files; the connection
 // point pair has the shape of the COM standard interfaces of that name.
 using System;
 using System.Runtime.InteropServices;

@@ -1,8 +1,8 @@
 // Stand-in for the PNIO controller DTM's interop library (PNIOControllerInterfaceLib), as the topology editor
-// control (009) uses it: the controller's topology interface with the members 009 calls, the connector interface
+// control uses it: the controller's topology interface with the members it calls, the connector interface
 // through which the controller calls the editor back, and their enums. The GUID of IDtmTopologyEditorCtrl is the
-// common-data key under which 009 asks the DTM for it. The PN enums carry the numbers of the profile's enums
-// member for member (009 converts them by number; the role values are the bits of the supported masks); the
+// common-data key under which the control asks the DTM for it. The PN enums carry the numbers of the profile's enums
+// member for member (the control converts them by number; the role values are the bits of the supported masks); the
 // message box enums carry the Win32 numbers, as the editor's EnumMessageBox* do.
 using System.Runtime.InteropServices;
 

@@ -67,7 +67,7 @@ namespace Zaldato.Tests
         }
 
         /// <summary>
-        /// 002's DTMBaseLib enums are embedded interop types (TypeIdentifier) that other assemblies cannot
+        /// Zaldato.PNIOIsoModuleConfigControl's DTMBaseLib enums are embedded interop types (TypeIdentifier) that other assemblies cannot
         /// name, so their numbers are passed by reflection: user level 3 = planning engineer, online state 4 =
         /// disconnected.
         /// </summary>
