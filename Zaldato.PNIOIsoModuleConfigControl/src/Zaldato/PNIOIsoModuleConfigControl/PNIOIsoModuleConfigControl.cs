@@ -91,7 +91,7 @@ namespace Zaldato.PNIOIsoModuleConfigControl {
          // Tell host about ourselves
          if (!String.IsNullOrEmpty(this.invokeId) && !String.IsNullOrEmpty(this.functionCall)) {
             try {
-               dtmBase.Connect(this.invokeId, this.functionCall, (IActiveXDataAdmin)this);
+               dtmBase.Connect(this.invokeId, this.functionCall, this);
             }
             catch (Exception ex) {
                if (Log.IsFatalEnabled) {
