@@ -154,7 +154,7 @@ namespace Zaldato.SignalConfigurationsControl {
          if (!String.IsNullOrEmpty(this.invokeId) && !String.IsNullOrEmpty(this.functionCall)) {
             // Tell host about ourselves
             try {
-               dtmBase.Connect(this.invokeId, this.functionCall, (IActiveXDataAdmin)this);
+               dtmBase.Connect(this.invokeId, this.functionCall, this);
             }
             catch (System.Exception ex) {
                if (Log.IsFatalEnabled) {
