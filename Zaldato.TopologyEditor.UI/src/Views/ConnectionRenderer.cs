@@ -304,8 +304,8 @@ namespace Zaldato.TopologyEditor.UI.Views
         {
             List<Dictionary<Point, int>> listPoints = new List<Dictionary<Point, int>>();
 
-            IContainerNode tempSourceContainer = this.Model.Topology.Nodes.OfType<IContainerNode>().FirstOrDefault(n => n.Children.Contains(connection.Source as INode));
-            IContainerNode tempDestinationContainer = this.Model.Topology.Nodes.OfType<IContainerNode>().FirstOrDefault(n => n.Children.Contains(connection.Destination as INode));
+            IContainerNode tempSourceContainer = this.Model.Topology.Nodes.OfType<IContainerNode>().FirstOrDefault(n => n.Children.Contains(connection.Source));
+            IContainerNode tempDestinationContainer = this.Model.Topology.Nodes.OfType<IContainerNode>().FirstOrDefault(n => n.Children.Contains(connection.Destination));
 
             if (tempSourceContainer != null && tempDestinationContainer != null)
             {
@@ -407,7 +407,7 @@ namespace Zaldato.TopologyEditor.UI.Views
         private ConnectionSlotViewModel FindFreeConnectionSlot(IConnection connection)
         {
             // Aus Container oben (Source) in Container unten (Dest)
-            IContainerNode tempContainer = this.Model.Topology.Nodes.OfType<IContainerNode>().FirstOrDefault(n => n.Children.Contains(connection.Source as INode));
+            IContainerNode tempContainer = this.Model.Topology.Nodes.OfType<IContainerNode>().FirstOrDefault(n => n.Children.Contains(connection.Source));
             if (tempContainer != null)
             {
                 ConnectionSlotViewModel freeSlot = FindFreeConnectionSlotTemp(connection.Source.TopologyCanvasPosition.X, connection.Destination.TopologyCanvasPosition.X, tempContainer.ElementContainerIndex);
